@@ -1,0 +1,989 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+
+using BrariVan.Core.Credential;
+using BrariVan.Framework.Component;
+using BrariVan.Utility.Common;
+using BrariVan.Utility.CodeGeneration;
+using BrariVan.Utility.Common.Logging;
+
+namespace BrariVan.Core.DataAccess
+{
+    /// <summary>
+    /// Every data-access call is forwarded unchanged to SecureDelegator; this class adds no checks
+    /// of its own, so the delegator must be set before any call or a NullReferenceException
+    /// follows.
+    /// </summary>
+    [DebuggerNonUserCode()]
+
+    public class DataAccessInterceptor : DataAccess
+    {
+        #region Properties
+
+        /// <summary>
+        /// Set by OnInit and cleared by Dispose; no forwarded call reads it, because each caller
+        /// passes its own credentials or session.
+        /// </summary>
+        private SecurityCredentials _credentials;
+
+        /// <summary>
+        /// Static, so it is shared by every instance: once one instance has logged a release
+        /// failure, the others stay quiet until some release succeeds.
+        /// </summary>
+        private static bool _logOnReleaseError = true;
+
+        /// <summary>
+        /// Static like the release flag, so only the first of a run of dispose failures across all
+        /// instances is logged.
+        /// </summary>
+        private static bool _logOnDisposeError = true;
+
+        private IDataAccessSecureDelegator _secureDelegator;
+
+        private AbstractDataAccessObserver _observer;
+
+        /// <summary>
+        /// Must be assigned before any CRUD, query, session or configuration call, since those
+        /// dereference it without a null check.
+        /// </summary>
+        public IDataAccessSecureDelegator SecureDelegator
+        {
+            get { return _secureDelegator; }
+            set { _secureDelegator = value; }
+        }
+
+        /// <summary>
+        /// This class has no endpoint of its own, so it reports a fixed placeholder and ignores
+        /// assignments.
+        /// </summary>
+        public override string Host
+        {
+            get { return ("N/A"); }
+            set { }
+        }
+
+        /// <summary>
+        /// Always reports -1 and ignores assignments, because no port belongs to this class.
+        /// </summary>
+        public override int Port
+        {
+            get { return (-1); }
+            set { }
+        }
+
+        #endregion Properties
+
+        #region Methods
+        
+        #region CRUD - Create
+
+        /// <summary>
+        /// The overloads taking SecurityCredentials leave session handling to the delegator; the
+        /// DBSession overloads run in the session the caller supplies.
+        /// </summary>
+        public override object CreateObject(SecurityCredentials credentials, object o)
+        {
+            object result = SecureDelegator.CreateObject(credentials, o);
+
+            return result;
+        }
+
+        public override object CreateObject(DBSession s, object o)
+        {
+            object result = SecureDelegator.CreateObject(s, o);
+
+            return result;
+        }
+
+        public override object CreateAndLoadObject(SecurityCredentials credentials, object o)
+        {
+            object result = SecureDelegator.CreateAndLoadObject(credentials, o);
+
+            return result;
+        }
+
+        public override object CreateAndLoadObject(DBSession s, object o)
+        {
+            object result = SecureDelegator.CreateAndLoadObject(s, o);
+
+            return result;
+        }
+
+        #endregion CRUD - Create
+        
+        #region CRUD - Persist and Merge
+
+        public override void PersistObject(SecurityCredentials credentials, object o)
+        {
+            SecureDelegator.PersistObject(credentials, o);
+        }
+
+        public override void PersistObject(DBSession s, object o)
+        {
+            SecureDelegator.PersistObject(s, o);
+        }
+
+        #endregion CRUD - Persist and Merge
+
+        #region CRUD - Read
+
+        public override object RetrieveObject(SecurityCredentials credentials, Type type, object id)
+        {
+            object result = SecureDelegator.RetrieveObject(credentials, type, id);
+
+            return result;
+        }
+
+        public override object RetrieveObject(DBSession s, Type type, object id)
+        {
+            object result = SecureDelegator.RetrieveObject(s, type, id);
+
+            return result;
+        }
+
+        public override object RetrieveObject(SecurityCredentials credentials, Type type, object id, string lockIdentifier)
+        {
+            object result = SecureDelegator.RetrieveObject(credentials, type, id, lockIdentifier);
+
+            return result;
+        }
+
+        public override object RetrieveObject(DBSession s, Type type, object id, string lockIdentifier)
+        {
+            object result = SecureDelegator.RetrieveObject(s, type, id, lockIdentifier);
+
+            return result;
+        }
+
+        public override void RefreshObject(DBSession s, object o)
+        {
+            SecureDelegator.RefreshObject(s, o);
+        }
+
+        public override void UnlockObject(SecurityCredentials credentials, Type type, object id)
+        {
+            SecureDelegator.UnlockObject(credentials, type, id);
+        }
+
+        public override void UnlockObject(DBSession s, Type type, object id)
+        {
+            SecureDelegator.UnlockObject(s, type, id);
+        }
+
+        public override IList RetrieveObjects(SecurityCredentials credentials, Type type)
+        {
+            IList result = SecureDelegator.RetrieveObjects(credentials, type);
+
+            return result;
+        }
+
+        public override IList RetrieveObjects(DBSession s, Type type)
+        {
+            IList result = SecureDelegator.RetrieveObjects(s, type);
+
+            return result;
+        }
+
+        public override IList RetrieveObjects(SecurityCredentials credentials, Type type, IList parameters, IList orders)
+        {
+            IList result = SecureDelegator.RetrieveObjects(credentials, type, parameters, orders);
+
+            return result;
+        }
+
+        public override IList RetrieveObjects(DBSession s, Type type, IList parameters, IList orders)
+        {
+            IList result = SecureDelegator.RetrieveObjects(s, type, parameters, orders);
+
+            return result;
+        }
+
+        /// <summary>
+        /// pageSize is passed through unchecked, so zero or negative values are handled, or
+        /// rejected, by the delegator.
+        /// </summary>
+        public override IList RetrieveObjects(SecurityCredentials credentials, Type type, IList parameters, 
+            IList orders, int pageSize)
+        {
+            IList result = SecureDelegator.RetrieveObjects(credentials, type, 
+                parameters, orders, pageSize);
+
+            return result;
+        }
+
+        public override IList RetrieveObjects(DBSession s, Type type, IList parameters, 
+            IList orders, int pageSize)
+        {
+            IList result = SecureDelegator.RetrieveObjects(s, type, 
+                parameters, orders, pageSize);
+
+            return result;
+        }
+
+        public override IList RetrieveObjects(SecurityCredentials credentials, Type type, IList parameters, 
+            IList orders, int pageSize, int pageNum)
+        {
+            IList result = SecureDelegator.RetrieveObjects(credentials, type, 
+                parameters, orders, pageSize, pageNum);
+
+            return result;
+        }
+
+        public override IList RetrieveObjects(DBSession s, Type type, IList parameters, 
+            IList orders, int pageSize, int pageNum)
+        {
+            IList result = SecureDelegator.RetrieveObjects(s, type, 
+                parameters, orders, pageSize, pageNum);
+
+            return result;
+        }
+
+        public override IList RetrieveObjects(DBSession s, Type type, List<int> ids)
+        {
+            IList result = SecureDelegator.RetrieveObjects(s, type, ids);
+
+            return result;
+        }
+
+        /// <summary>
+        /// batchSize is passed through unchecked; how the ids are split into batches is up to the
+        /// delegator.
+        /// </summary>
+        public override IList RetrieveObjects(DBSession s, Type type, List<int> ids, int batchSize)
+        {
+            IList result = SecureDelegator.RetrieveObjects(s, type, ids, batchSize);
+
+            return result;
+        }
+
+        #endregion CRUD - Read
+
+        #region CRUD - Update
+
+        public override void UpdateObject(SecurityCredentials credentials, object o)
+        {
+            SecureDelegator.UpdateObject(credentials, o);
+        }
+
+        public override void UpdateObject(DBSession s, object o)
+        {
+            SecureDelegator.UpdateObject(s, o);
+        }
+
+        #endregion CRUD - Update
+
+        #region CRUD - Delete
+
+        public override void DeleteObject(SecurityCredentials credentials, object o)
+        {
+            SecureDelegator.DeleteObject(credentials, o);
+        }
+
+        public override void DeleteObject(DBSession s, object o)
+        {
+            SecureDelegator.DeleteObject(s, o);
+        }
+
+        /// <summary>
+        /// The hql string goes to the delegator exactly as given; nothing here escapes or validates
+        /// it.
+        /// </summary>
+        public override void DeleteObjects(SecurityCredentials credentials, string hql)
+        {
+            SecureDelegator.DeleteObjects(credentials, hql);
+        }
+
+        public override void DeleteObjects(DBSession s, string hql)
+        {
+            SecureDelegator.DeleteObjects(s, hql);
+        }
+
+        #endregion CRUD - Delete
+
+        #region Merep
+
+        public override object Merge(DBSession s, object o)
+        {
+            object result = SecureDelegator.Merge(s, o);
+
+            return result;
+        }
+
+        #endregion Merep
+
+        #region Additional Methods
+
+        public override void Attach(DBSession s, object o)
+        {
+            SecureDelegator.Attach(s, o);
+        }
+
+        public override void Attach(DBSession s, IEnumerable objects)
+        {
+            SecureDelegator.Attach(s, objects);
+        }
+
+        public override void Detach(DBSession s, object o)
+        {
+            SecureDelegator.Detach(s, o);
+        }
+
+        public override void Detach(DBSession s, IEnumerable objects)
+        {
+            SecureDelegator.Detach(s, objects);
+        }
+
+        public override void Clear(DBSession s)
+        {
+            SecureDelegator.Clear(s);
+        }
+
+        #endregion Additional Methods
+
+        #region Batch Methods
+
+        /// <summary>
+        /// Returns the count the delegator reports; the sql text is forwarded without inspection.
+        /// </summary>
+        public override int BatchUpdate(SecurityCredentials credentials, string sql, Type type)
+        {
+            int result = SecureDelegator.BatchUpdate(credentials, sql, type);
+
+            return result;
+        }
+
+        public override int BatchUpdate(DBSession s, string sql, Type type)
+        {
+            int result = SecureDelegator.BatchUpdate(s, sql, type);
+
+            return result;
+        }
+
+        public override object ExecuteProcedure(SecurityCredentials credentials, string name
+            , string returnParameterName, IList parameters)
+        {
+            object result = SecureDelegator.ExecuteProcedure(credentials, name
+                , returnParameterName, parameters);
+
+            return result;
+        }
+
+        /// <summary>
+        /// setSecurityContext defaults to true, so a caller must pass false on purpose to skip it.
+        /// </summary>
+        public override object ExecuteProcedure(DBSession s, string name
+            , string returnParameterName, IList parameters,  bool setSecurityContext = true)
+        {
+            object result = SecureDelegator.ExecuteProcedure(s, name
+                , returnParameterName, parameters, setSecurityContext);
+
+            return result;
+        }
+
+        #endregion Batch Methods
+
+        #region Query Methods
+
+        public override IList ExecuteQuery(SecurityCredentials credentials, string queryString, IList parms)
+        {
+            IList result = SecureDelegator.ExecuteQuery(credentials, queryString, parms);
+
+            return result;
+        }
+
+        public override IList ExecuteQuery(DBSession s, string queryString, IList parms)
+        {
+            IList result = SecureDelegator.ExecuteQuery(s, queryString, parms);
+
+            return result;
+        }
+
+        /// <summary>
+        /// Raw SQL is forwarded as is; any parameter values must already be built into the string.
+        /// </summary>
+        public override int ExecuteSQLQuery(DBSession s, string sql)
+        {
+            int result = SecureDelegator.ExecuteSQLQuery(s, sql);
+
+            return result;
+        }
+
+        public override T ExecuteSQLQueryAsUniqueResult<T>(DBSession s, string sql)
+        {
+            T result = SecureDelegator.ExecuteSQLQueryAsUniqueResult<T>(s, sql);
+
+            return result;
+        }
+
+        public override T ExecuteSQLQueryAsUniqueResult<T>(SecurityCredentials credentials, string sql)
+        {
+            T result = SecureDelegator.ExecuteSQLQueryAsUniqueResult<T>(credentials, sql);
+
+            return result;
+        }
+
+        public override IList ExecuteSQLQueryAsCollectionWithAliases(DBSession s, string sql)
+        {
+            IList result = SecureDelegator.ExecuteSQLQueryAsCollectionWithAliases(s, sql);
+
+            return result;
+        }
+
+        public override IList<T> ExecuteSQLQueryAsEntityCollection<T>(DBSession s, string sql)
+        {
+            IList<T> result = SecureDelegator.ExecuteSQLQueryAsEntityCollection<T>(s, sql);
+
+            return result;
+        }
+
+        public override IList ExecuteSQLQueryAsCollection(DBSession s, string sql)
+        {
+            IList result = SecureDelegator.ExecuteSQLQueryAsCollection(s, sql);
+
+            return result;
+        }
+
+        public override IList ExecuteSQLQueryAsCollection(SecurityCredentials credentials, string sql)
+        {
+            IList result = SecureDelegator.ExecuteSQLQueryAsCollection(credentials, sql);
+
+            return result;
+        }
+
+        public override IList<TResult> ExecuteSQLQueryAsCollection<TResult>(DBSession s, string sql)
+        {
+            IList<TResult> result = SecureDelegator.ExecuteSQLQueryAsCollection<TResult>(s, sql);
+
+            return result;
+        }
+
+        /// <summary>
+        /// convertUtcToLocal defaults to false, so stored times come back unconverted unless the
+        /// caller asks otherwise.
+        /// </summary>
+        public override DataSet ExecuteSQLQueryAsDataSet(DBSession s, string sql, string tableName, bool convertUtcToLocal = false)
+        {
+            DataSet result = SecureDelegator.ExecuteSQLQueryAsDataSet(s, sql, tableName, convertUtcToLocal);
+
+            return result;
+        }
+
+        public override DataSet ExecuteSQLQueryAsDataSet(SecurityCredentials credentials, string sql, string tableName, bool convertUtcToLocal = false)
+        {
+            DataSet result = SecureDelegator.ExecuteSQLQueryAsDataSet(credentials, sql, tableName, convertUtcToLocal);
+
+            return result;
+        }
+
+        public override DataSet ExecuteSQLQueryAsDataSet(DBSession s, string sql, string[] tables, bool convertUtcToLocal = false)
+        {
+            DataSet result = SecureDelegator.ExecuteSQLQueryAsDataSet(s, sql, tables, convertUtcToLocal);
+
+            return result;
+        }
+
+        public override DataSet ExecuteSQLQueryAsDataSet(SecurityCredentials credentials, string sql, string[] tables, bool convertUtcToLocal = false)
+        {
+            DataSet result = SecureDelegator.ExecuteSQLQueryAsDataSet(credentials, sql, tables, convertUtcToLocal);
+
+            return result;
+        }
+
+        public override IList ExecuteNamedQuery(SecurityCredentials credentials, string queryName, IList parms)
+        {
+            IList result = SecureDelegator.ExecuteNamedQuery(credentials, queryName, parms);
+
+            return result;
+        }
+
+        public override IList ExecuteNamedQuery(DBSession s, string queryName, IList parms)
+        {
+            IList result = SecureDelegator.ExecuteNamedQuery(s, queryName, parms);
+
+            return result;
+        }
+
+        #endregion Query Methods
+
+        #region Keys Methods
+
+        public override int GetNextGeneratedId(DBSession session, string tableIdentifier)
+        {
+            int result = SecureDelegator.GetNextGeneratedId(session, tableIdentifier);
+
+            return result;
+        }
+
+        #endregion Key Methods
+
+        #region Session Methods
+
+        public override DBSession OpenSession(SecurityCredentials credentials)
+        {
+            DBSession result = SecureDelegator.OpenSession(credentials);
+
+            return result;
+        }
+
+        public override DBSession OpenSystemSession(SecurityCredentials credentials)
+        {
+            DBSession result = SecureDelegator.OpenSystemSession(credentials);
+
+            return result;
+        }
+
+        public override DBSession OpenSystemSession(SecurityCredentials credentials, ConnectionType connectionType)
+        {
+            DBSession result = SecureDelegator.OpenSystemSession(credentials, connectionType);
+
+            return result;
+        }
+
+        public override DBSession OpenSession(SecurityCredentials credentials, bool oneTimeUse)
+        {
+            DBSession result = SecureDelegator.OpenSession(credentials, oneTimeUse);
+
+            return result;
+        }
+
+        public override DBSession OpenSession(SecurityCredentials credentials, bool oneTimeUse, string connectionString)
+        {
+            DBSession result = SecureDelegator.OpenSession(credentials, oneTimeUse, connectionString);
+
+            return result;
+        }
+
+        public override DBSession OpenSession(SecurityCredentials credentials, bool oneTimeUse,
+            ConnectionType connectionType)
+        {
+            DBSession result = SecureDelegator.OpenSession(credentials, oneTimeUse, connectionType);
+
+            return result;
+        }
+
+        /// <summary>
+        /// The parent session is forwarded untouched; how it relates to the new session is decided
+        /// by the delegator.
+        /// </summary>
+        public override DBSession OpenSession(SecurityCredentials credentials, bool oneTimeUse, 
+            ConnectionType connectionType, DBSession parent)
+        {
+           DBSession result = SecureDelegator.OpenSession(credentials, oneTimeUse, connectionType, 
+               parent);
+
+           return result;
+        }
+
+        public override void CloseSession(DBSession s)
+        {
+            SecureDelegator.CloseSession(s);
+        }
+
+        public override void CloseSession(DBSession s, bool performFlush)
+        {
+            SecureDelegator.CloseSession(s, performFlush);
+        }
+
+        public override void Connect(DBSession s)
+        {
+            SecureDelegator.Connect(s);
+        }
+
+        public override void Disconnect(DBSession s)
+        {
+            SecureDelegator.Disconnect(s);
+        }
+
+        public override IDbConnection GetConnection(string connectionString)
+        {
+            IDbConnection result = SecureDelegator.GetConnection(connectionString);
+
+            return result;
+        }
+
+        public override IDbConnection GetConnection(DBSession s)
+        {
+            IDbConnection result = SecureDelegator.GetConnection(s);
+
+            return result;
+        }
+
+        public override IDataAdapter GetDataAdapter(IDbConnection connection, string sql)
+        {
+            IDataAdapter result = SecureDelegator.GetDataAdapter(connection, sql);
+
+            return result;
+        }
+
+        public override DBSession GetSession(String key)
+        {
+            DBSession result = SecureDelegator.GetSession(key);
+
+            return result;
+        }
+
+        public override void Flush(DBSession s)
+        {
+            SecureDelegator.Flush(s);
+        }
+
+        public override bool IsDirty(DBSession s)
+        {
+            bool result = SecureDelegator.IsDirty(s);
+
+            return result;
+        }
+
+        public override bool DoesSessionContain(DBSession s, object o)
+        {
+            bool result = SecureDelegator.DoesSessionContain(s, o);
+
+            return result;
+        }
+
+        public override ObjectState GetSessionState(DBSession s)
+        {
+            ObjectState result = SecureDelegator.GetSessionState(s);
+
+            return result;
+        }
+
+        public override DBTransaction BeginTransaction(DBSession s)
+        {
+            DBTransaction result = SecureDelegator.BeginTransaction(s);
+
+            return result;
+        }
+
+        public override DBTransaction BeginTransaction(DBSession s
+            , IsolationLevel isolationLevel)
+        {
+            DBTransaction result = SecureDelegator.BeginTransaction(s, isolationLevel);
+
+            return result;
+        }
+
+        public override void CommitTransaction(DBTransaction t)
+        {
+            SecureDelegator.CommitTransaction(t);
+        }
+
+        public override void RollbackTransaction(DBTransaction t)
+        {
+            SecureDelegator.RollbackTransaction(t);
+        }
+
+        public override bool IsSessionOpen(DBSession s)
+        {
+            bool result = SecureDelegator.IsSessionOpen(s);
+
+            return result;
+        }
+
+        public override bool IsValidTransaction(DBTransaction t)
+        {
+            bool result = SecureDelegator.IsValidTransaction(t);
+
+            return result;
+        }
+
+        public override bool WasTransactionCommitted(DBTransaction t)
+        {
+            bool result = SecureDelegator.WasTransactionCommitted(t);
+
+            return result;
+        }
+
+        public override bool WasTransactionRolledBack(DBTransaction t)
+        {
+            bool result = SecureDelegator.WasTransactionRolledBack(t);
+
+            return result;
+        }
+
+        #endregion Session Methods
+
+        #region Merge Methods
+
+        public override bool IsProxyInitialized(object o)
+        {
+            bool result = SecureDelegator.IsProxyInitialized(o);
+
+            return result;
+        }
+
+        #endregion Merge Methods
+
+        #region Cache Methods
+
+        public override void EvictFromProviderCache(Type type)
+        {
+            SecureDelegator.EvictFromProviderCache(type);
+        }
+
+        public override void EvictFromProviderCache(Type type, object id)
+        {
+            SecureDelegator.EvictFromProviderCache(type, id);
+        }
+
+        #endregion Cache Methods
+
+        #region Configuration
+
+        public override void AddAssembly(string assemblyName)
+        {
+            SecureDelegator.AddAssembly(assemblyName);
+        }
+
+        public override void SetConfigProperty(string propertyName, string propertyValue)
+        {
+            SecureDelegator.SetConfigProperty(propertyName, propertyValue);
+        }
+
+        public override string GetConfigProperty(string propertyName)
+        {
+            string result = SecureDelegator.GetConfigProperty(propertyName);
+
+            return result;
+        }
+
+        public override MappedClass GetMappedClass(string className)
+        {
+            MappedClass result = SecureDelegator.GetMappedClass(className);
+
+            return result;
+        }
+
+        public override IList GetDBSessionPoolStatuses()
+        {
+            IList result = SecureDelegator.GetDBSessionPoolStatuses();
+
+            return result;
+        }
+
+        #endregion Configuration
+
+        #region Date
+
+        public override DateTime ToStoredDateTime(DateTime localDateTime)
+        {
+            DateTime result = SecureDelegator.ToStoredDateTime(localDateTime);
+
+            return result;
+        }
+
+        public override DateTime ToStoredDateTime(DateTime localDateTime, bool synchronizeWithServer)
+        {
+            DateTime result = SecureDelegator.ToStoredDateTime(localDateTime, synchronizeWithServer);
+
+            return result;
+        }
+
+        public override DateTime ToLocalDateTime(DateTime storedDateTime)
+        {
+            DateTime result = SecureDelegator.ToLocalDateTime(storedDateTime);
+
+            return result;
+        }
+
+        public override DateTime ToLocalDateTime(DateTime storedDateTime, bool synchronizeWithServer)
+        {
+            DateTime result = SecureDelegator.ToLocalDateTime(storedDateTime, synchronizeWithServer);
+
+            return result;
+        }
+
+        public override DateTime GetCurrentServerTime(bool localized)
+        {
+            DateTime result = SecureDelegator.GetCurrentServerTime(localized);
+
+            return result;
+        }
+
+        #endregion Date
+
+        #region Logging
+
+        public override void BeginAutoLogActivity(DBSession session)
+        {
+            SecureDelegator.BeginAutoLogActivity(session);
+        }
+
+        public override void EndAutoLogActivity(DBSession session)
+        {
+            SecureDelegator.EndAutoLogActivity(session);
+        }
+        #endregion Logging
+
+        #region ODB Support
+
+        public override bool ConfigureDSN(string driverName, DsnAction dsnAction, string attributes)
+        {
+            // Returns the delegator's result directly, so false means the delegator reported
+            // failure.
+            return (SecureDelegator.ConfigureDSN(driverName, dsnAction, attributes));
+        }
+
+        public override bool CreateBrariVanDSN()
+        {
+            return (SecureDelegator.CreateBrariVanDSN());
+        }
+
+        #endregion ODB Support
+
+        #region Service Override
+        
+        #region Initialization
+        /// <summary>
+        /// initData must be a SecurityCredentials or null; any other type makes this cast throw
+        /// InvalidCastException.
+        /// </summary>
+        public override void OnInit(Object initData)
+        {
+            _credentials = (SecurityCredentials)initData;
+        }
+
+        /// <summary>
+        /// Skipped quietly when no delegator is attached, so calling it before setup or after
+        /// Dispose does nothing.
+        /// </summary>
+        public override void OnReinit(Object initData)
+        {
+            if (SecureDelegator != null)
+            {
+                SecureDelegator.OnReinit(initData);
+            }
+        }
+
+        /// <summary>
+        /// Disposal goes through Dispose, so the delegator is detached and the fields cleared by
+        /// either path.
+        /// </summary>
+        public override void OnDispose()
+        {
+            Dispose();
+        }
+        #endregion Initialization
+
+        #region Registration
+        /// <summary>
+        /// Skipped quietly when no delegator is attached, just as OnReinit is.
+        /// </summary>
+        public override void OnRegister()
+        {
+            if (SecureDelegator != null)
+            {
+                SecureDelegator.OnRegister();
+            }
+        }
+        /// <summary>
+        /// Any failure is swallowed, so releasing never throws; a null delegator also lands in the
+        /// catch as a NullReferenceException.
+        /// </summary>
+        public override void OnRelease()
+        {
+            try
+            {
+                SecureDelegator.OnRelease();
+
+                // A successful release re-arms logging, so the next failure is reported again.
+                _logOnReleaseError = true;
+            }
+            catch (Exception e)
+            {
+                if (_logOnReleaseError)
+                {
+                    // The observer may have gone away to release this method 
+                    // could be called again.
+                    Log.Warn(ServiceLoggingCategory
+                        , "Problems releasing Secure Delegator. Details: " + e.Message);
+
+                    // Further failures stay silent until some release succeeds, which keeps
+                    // repeated release calls from flooding the log.
+                    _logOnReleaseError = false;
+                }
+            }
+        }
+
+        #endregion Registration
+
+        #region Disposal
+        
+        /// <summary>
+        /// Safe to call more than once: the second call finds no delegator and only clears the
+        /// fields again.
+        /// </summary>
+        public override void Dispose()
+        {
+            // Release any not disposed DB resources
+            try
+            {
+                if (SecureDelegator != null)
+                {
+                    SecureDelegator.OnDispose();
+
+                    // A successful dispose re-arms logging for the next failure.
+                    _logOnDisposeError = true;
+                }
+            }
+            catch (Exception e)
+            {
+                if (_logOnDisposeError)
+                {
+                    Log.Warn(ServiceLoggingCategory, 
+                        "Problems disposing Secure Delegator. Details: " + e.Message);
+
+                    _logOnDisposeError = false;
+                }
+            }
+            finally
+            {
+                // Cleared in finally, so references are dropped even when the delegator's
+                // OnDispose throws; after this every forwarded call fails until a new delegator is
+                // set.
+                SecureDelegator = null;
+                _credentials = null;
+                _observer = null;
+            }
+        }
+        #endregion Disposal
+
+        #region Informational
+        
+        /// <summary>
+        /// No null check here, unlike OnReinit, so calling this after Dispose throws.
+        /// </summary>
+        public override InstanceInformation GetInstanceInformation()
+        {
+            return (SecureDelegator.GetInstanceInformation());
+        }
+        #endregion Informational
+
+        #region Observer Support
+
+        public override AbstractDataAccessObserver Observer
+        {
+            get { return _observer; }
+            set { _observer = value; }
+        }
+
+        #endregion Observer Support
+
+        #region Client Data Source Binding
+        /// <summary>
+        /// Throws if no delegator is attached, since it has no null check.
+        /// </summary>
+        public override void CleanupDatabaseConnections()
+        {
+            SecureDelegator.CleanupDatabaseConnections();
+        }
+        #endregion Client Data Source Binding
+       
+        #endregion Service Override
+
+        #endregion Methods
+    }
+}
