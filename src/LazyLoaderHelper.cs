@@ -219,12 +219,12 @@ namespace BrariVan.Core.DataAccess
 		}
 
 		/// <summary>
-		/// Expects the session object to hold an IProviderInterceptor in a private field named
-		/// "interceptor".
+		/// Expects the session object to hold an IProviderInterceptor in its property named
+		/// "Interceptor".
 		/// </summary>
 		private DBSession GetDBSession(object sessionObject)
 		{
-			IProviderInterceptor interceptor = (IProviderInterceptor)GetFieldValue(sessionObject, "interceptor");
+			IProviderInterceptor interceptor = (IProviderInterceptor)GetPropertyValue(sessionObject, "Interceptor");
 			return interceptor.DBSession;
 		}
 
