@@ -15,6 +15,7 @@ namespace BrariVan.Core.DataAccess.Tests
         [Fact]
         public void GeneralConfigurationReadsSettingsAndBothPoolsWithDefaults()
         {
+            // Absent pool attributes take their defaults: blockMode "Blocking", connectionTimeoutInterval "-1".
             GeneralConfiguration general = DataAccess.ConfigurationManager.General;
 
             Assert.Equal("BrariVan.Core.DataAccess.Tests", general.Assemblies);
@@ -27,10 +28,10 @@ namespace BrariVan.Core.DataAccess.Tests
 
             const string connectionString = "Server=127.0.0.1;User ID=brarivan;Password=brarivan;Initial Catalog=BrariVanTest;";
             DBSessionPoolConfiguration pool = general.DefaultDBSessionPool;
-            Assert.Equal(new[] { "Default", connectionString, "-1", "5", "Blocking" },
+            Assert.Equal(new[] { "Default", connectionString, "1000", "5", "Blocking" },
                 new[] { pool.Name, pool.ConnectionString, pool.ConnectionTimeoutInterval, pool.ConnectionPoolCapacity, pool.BlockMode });
             pool = general.SystemDBSessionPool;
-            Assert.Equal(new[] { "System", connectionString, "-1", "10", "Blocking" },
+            Assert.Equal(new[] { "System", connectionString, "-1", "2", "NonBlocking" },
                 new[] { pool.Name, pool.ConnectionString, pool.ConnectionTimeoutInterval, pool.ConnectionPoolCapacity, pool.BlockMode });
         }
 
