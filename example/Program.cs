@@ -39,8 +39,7 @@ namespace BrariVan.Core.DataAccess.Example
                 session.CommitTransaction();
                 Console.WriteLine("Created books " + first.Id + " and " + second.Id + " and committed");
 
-                dataAccess.Clear(session);
-                Book read = (Book)dataAccess.RetrieveObject(session, typeof(Book), second.Id);
+                Book read = (Book)dataAccess.RetrieveObject(credentials, typeof(Book), second.Id);
                 Console.WriteLine("Read back book " + read.Id + ": " + read.Title + " by " + read.Author);
 
                 IList books = dataAccess.RetrieveObjects(session, typeof(Book));

@@ -327,8 +327,7 @@ namespace BrariVan.Core.DataAccess
             {
                 if (setSecurityContext)
                 {
-                    // TODO: SetSecurityContext(entry) comes with the security context (Dates.cs).
-                    // SetSecurityContext(entry);
+                    SetSecurityContext(entry);
                 }
                 using (IDbCommand command = entry.Root.Connection.CreateCommand())
                 {
@@ -403,7 +402,8 @@ namespace BrariVan.Core.DataAccess
             try
             {
                 ISessionFactoryImplementor factory = sessionImplementor.Factory;
-                IEntityPersister persister = factory.GetEntityPersister(factory.GetImportedClassName(tableIdentifier));
+                string[] entityNames = factory.GetImplementors(factory.GetImportedClassName(tableIdentifier));
+                IEntityPersister persister = factory.GetEntityPersister(entityNames[0]);
                 return Convert.ToInt32(persister.IdentifierGenerator.Generate(sessionImplementor, null));
             }
             catch (Exception e)

@@ -546,10 +546,11 @@ namespace BrariVan.Core.DataAccess
             }
             catch (Exception e)
             {
-                if (!s.IsConnected)
+                if (entry.Session != null && entry.Session.IsConnected)
                 {
-                    ReleaseConnection(entry);
+                    entry.Session.Disconnect();
                 }
+                ReleaseConnection(entry);
                 if (e is BaseException)
                 {
                     throw;
@@ -572,17 +573,19 @@ namespace BrariVan.Core.DataAccess
             try
             {
                 entry.Session.Disconnect();
-                OnDisconnecting(entry);
-            }
-            catch (BaseException)
-            {
-                throw;
             }
             catch (Exception e)
             {
                 throw new DataAccessException(e, DataAccessErrorCode.ReturnConnectionError);
             }
-            ReleaseConnection(entry);
+            try
+            {
+                OnDisconnecting(entry);
+            }
+            finally
+            {
+                ReleaseConnection(entry);
+            }
         }
 
         /// <summary>
@@ -629,8 +632,14 @@ namespace BrariVan.Core.DataAccess
                 }
                 if (entry.Parent == null && s.IsConnected)
                 {
-                    OnDisconnecting(entry);
-                    ReleaseConnection(entry);
+                    try
+                    {
+                        OnDisconnecting(entry);
+                    }
+                    finally
+                    {
+                        ReleaseConnection(entry);
+                    }
                 }
             }
             catch (BaseException)
@@ -790,7 +799,14 @@ namespace BrariVan.Core.DataAccess
             }
             if (e is ADOException)
             {
-                switch (SecurityExceptionHelper.Instance().GetExceptionType(e))
+                // SecurityExceptionHelper reads SQL Server's error under a wrapped NHibernate
+                // exception, or the error numbers in the NHibernate exception's own Data.
+                SecurityExceptionType type = SecurityExceptionHelper.Instance().GetExceptionType(new ProviderException(e));
+                if (type == SecurityExceptionType.None)
+                {
+                    type = SecurityExceptionHelper.Instance().GetExceptionType(e);
+                }
+                switch (type)
                 {
                     case SecurityExceptionType.Create:
                         return new CreateSecurityException(e, DataAccessErrorCode.CreateSecurityError);

@@ -1,0 +1,7 @@
+CREATE OR REPLACE PROCEDURE "test$sumWidgets"(IN pName VARCHAR(100), OUT pCount INT, INOUT pTotal INT)
+BEGIN
+  SELECT COUNT(*), pTotal + COALESCE(SUM(Amount), 0) INTO pCount, pTotal FROM Widget WHERE Name = pName;
+END
+GO
+CREATE OR REPLACE FUNCTION "test$widgetAmount"(pId INT) RETURNS INT
+RETURN (SELECT Amount FROM Widget WHERE Id = pId)
