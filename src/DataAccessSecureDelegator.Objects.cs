@@ -34,16 +34,11 @@ namespace BrariVan.Core.DataAccess
         /// </summary>
         public object CreateObject(DBSession s, object o)
         {
-            ISession session = GetConnectedSession(s);
-            try
+            return RunInSession(s, delegate(ISession session)
             {
                 session.Save(o);
                 return o;
-            }
-            catch (Exception e)
-            {
-                throw ConvertException(e, DataAccessErrorCode.UnknownProviderError);
-            }
+            });
         }
 
         public object CreateAndLoadObject(SecurityCredentials credentials, object o)
@@ -57,8 +52,7 @@ namespace BrariVan.Core.DataAccess
         /// </summary>
         public object CreateAndLoadObject(DBSession s, object o)
         {
-            ISession session = GetConnectedSession(s);
-            try
+            return RunInSession(s, delegate(ISession session)
             {
                 IEntityPersister persister = session.GetSessionImplementation().GetEntityPersister(null, o);
                 object id = persister.GetIdentifier(o);
@@ -71,11 +65,7 @@ namespace BrariVan.Core.DataAccess
                     session.Save(o);
                 }
                 return o;
-            }
-            catch (Exception e)
-            {
-                throw ConvertException(e, DataAccessErrorCode.UnknownProviderError);
-            }
+            });
         }
 
         public void PersistObject(SecurityCredentials credentials, object o)
@@ -85,15 +75,7 @@ namespace BrariVan.Core.DataAccess
 
         public void PersistObject(DBSession s, object o)
         {
-            ISession session = GetConnectedSession(s);
-            try
-            {
-                session.SaveOrUpdate(o);
-            }
-            catch (Exception e)
-            {
-                throw ConvertException(e, DataAccessErrorCode.UnknownProviderError);
-            }
+            RunInSession(s, delegate(ISession session) { session.SaveOrUpdate(o); });
         }
 
         public void UpdateObject(SecurityCredentials credentials, object o)
@@ -103,15 +85,7 @@ namespace BrariVan.Core.DataAccess
 
         public void UpdateObject(DBSession s, object o)
         {
-            ISession session = GetConnectedSession(s);
-            try
-            {
-                session.Update(o);
-            }
-            catch (Exception e)
-            {
-                throw ConvertException(e, DataAccessErrorCode.UnknownProviderError);
-            }
+            RunInSession(s, delegate(ISession session) { session.Update(o); });
         }
 
         public void DeleteObject(SecurityCredentials credentials, object o)
@@ -121,15 +95,7 @@ namespace BrariVan.Core.DataAccess
 
         public void DeleteObject(DBSession s, object o)
         {
-            ISession session = GetConnectedSession(s);
-            try
-            {
-                session.Delete(o);
-            }
-            catch (Exception e)
-            {
-                throw ConvertException(e, DataAccessErrorCode.UnknownProviderError);
-            }
+            RunInSession(s, delegate(ISession session) { session.Delete(o); });
         }
 
         /// <summary>
@@ -137,28 +103,12 @@ namespace BrariVan.Core.DataAccess
         /// </summary>
         public void RefreshObject(DBSession s, object o)
         {
-            ISession session = GetConnectedSession(s);
-            try
-            {
-                session.Refresh(o);
-            }
-            catch (Exception e)
-            {
-                throw ConvertException(e, DataAccessErrorCode.UnknownProviderError);
-            }
+            RunInSession(s, delegate(ISession session) { session.Refresh(o); });
         }
 
         public object Merge(DBSession s, object o)
         {
-            ISession session = GetConnectedSession(s);
-            try
-            {
-                return session.Merge(o);
-            }
-            catch (Exception e)
-            {
-                throw ConvertException(e, DataAccessErrorCode.UnknownProviderError);
-            }
+            return RunInSession(s, delegate(ISession session) { return session.Merge(o); });
         }
 
         /// <summary>
@@ -171,18 +121,13 @@ namespace BrariVan.Core.DataAccess
 
         public void Attach(DBSession s, System.Collections.IEnumerable objects)
         {
-            ISession session = GetConnectedSession(s);
-            try
+            RunInSession(s, delegate(ISession session)
             {
                 foreach (object o in objects)
                 {
                     session.Lock(o, LockMode.None);
                 }
-            }
-            catch (Exception e)
-            {
-                throw ConvertException(e, DataAccessErrorCode.UnknownProviderError);
-            }
+            });
         }
 
         public void Detach(DBSession s, object o)

@@ -27,15 +27,7 @@ namespace BrariVan.Core.DataAccess
         /// </summary>
         public void DeleteObjects(DBSession s, string hql)
         {
-            ISession session = GetConnectedSession(s);
-            try
-            {
-                session.Delete(hql);
-            }
-            catch (Exception e)
-            {
-                throw ConvertException(e, DataAccessErrorCode.UnknownProviderError);
-            }
+            RunInSession(s, delegate(ISession session) { session.Delete(hql); });
         }
 
         public int BatchUpdate(SecurityCredentials credentials, string sql, Type type)
@@ -48,17 +40,12 @@ namespace BrariVan.Core.DataAccess
         /// </summary>
         public int BatchUpdate(DBSession s, string sql, Type type)
         {
-            ISession session = GetConnectedSession(s);
-            try
+            return RunInSession(s, delegate(ISession session)
             {
                 int rows = session.CreateQuery(sql).ExecuteUpdate();
                 session.SessionFactory.EvictEntity(type.FullName);
                 return rows;
-            }
-            catch (Exception e)
-            {
-                throw ConvertException(e, DataAccessErrorCode.UnknownProviderError);
-            }
+            });
         }
 
         public IList ExecuteQuery(SecurityCredentials credentials, string queryString, IList parms)
@@ -68,15 +55,7 @@ namespace BrariVan.Core.DataAccess
 
         public IList ExecuteQuery(DBSession s, string queryString, IList parms)
         {
-            ISession session = GetConnectedSession(s);
-            try
-            {
-                return SetParameters(session.CreateQuery(queryString), parms).List();
-            }
-            catch (Exception e)
-            {
-                throw ConvertException(e, DataAccessErrorCode.UnknownProviderError);
-            }
+            return RunInSession(s, delegate(ISession session) { return SetParameters(session.CreateQuery(queryString), parms).List(); });
         }
 
         public IList ExecuteNamedQuery(SecurityCredentials credentials, string queryName, IList parms)
@@ -86,15 +65,7 @@ namespace BrariVan.Core.DataAccess
 
         public IList ExecuteNamedQuery(DBSession s, string queryName, IList parms)
         {
-            ISession session = GetConnectedSession(s);
-            try
-            {
-                return SetParameters(session.GetNamedQuery(queryName), parms).List();
-            }
-            catch (Exception e)
-            {
-                throw ConvertException(e, DataAccessErrorCode.UnknownProviderError);
-            }
+            return RunInSession(s, delegate(ISession session) { return SetParameters(session.GetNamedQuery(queryName), parms).List(); });
         }
 
         /// <summary>
@@ -125,15 +96,7 @@ namespace BrariVan.Core.DataAccess
 
         public int ExecuteSQLQuery(DBSession s, string sql)
         {
-            ISession session = GetConnectedSession(s);
-            try
-            {
-                return session.CreateSQLQuery(sql).ExecuteUpdate();
-            }
-            catch (Exception e)
-            {
-                throw ConvertException(e, DataAccessErrorCode.UnknownProviderError);
-            }
+            return RunInSession(s, delegate(ISession session) { return session.CreateSQLQuery(sql).ExecuteUpdate(); });
         }
 
         public TResult ExecuteSQLQueryAsUniqueResult<TResult>(SecurityCredentials credentials, string sql)
@@ -156,15 +119,7 @@ namespace BrariVan.Core.DataAccess
         /// </summary>
         public IList ExecuteSQLQueryAsCollectionWithAliases(DBSession s, string sql)
         {
-            ISession session = GetConnectedSession(s);
-            try
-            {
-                return session.CreateSQLQuery(sql).SetResultTransformer(Transformers.AliasToEntityMap).List();
-            }
-            catch (Exception e)
-            {
-                throw ConvertException(e, DataAccessErrorCode.UnknownProviderError);
-            }
+            return RunInSession(s, delegate(ISession session) { return session.CreateSQLQuery(sql).SetResultTransformer(Transformers.AliasToEntityMap).List(); });
         }
 
         /// <summary>
@@ -172,15 +127,7 @@ namespace BrariVan.Core.DataAccess
         /// </summary>
         public IList<T> ExecuteSQLQueryAsEntityCollection<T>(DBSession s, string sql)
         {
-            ISession session = GetConnectedSession(s);
-            try
-            {
-                return session.CreateSQLQuery(sql).AddEntity(typeof(T)).List<T>();
-            }
-            catch (Exception e)
-            {
-                throw ConvertException(e, DataAccessErrorCode.UnknownProviderError);
-            }
+            return RunInSession(s, delegate(ISession session) { return session.CreateSQLQuery(sql).AddEntity(typeof(T)).List<T>(); });
         }
 
         public IList ExecuteSQLQueryAsCollection(SecurityCredentials credentials, string sql)
@@ -193,15 +140,7 @@ namespace BrariVan.Core.DataAccess
         /// </summary>
         public IList ExecuteSQLQueryAsCollection(DBSession s, string sql)
         {
-            ISession session = GetConnectedSession(s);
-            try
-            {
-                return session.CreateSQLQuery(sql).List();
-            }
-            catch (Exception e)
-            {
-                throw ConvertException(e, DataAccessErrorCode.UnknownProviderError);
-            }
+            return RunInSession(s, delegate(ISession session) { return session.CreateSQLQuery(sql).List(); });
         }
 
         /// <summary>

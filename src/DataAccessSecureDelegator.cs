@@ -788,6 +788,28 @@ namespace BrariVan.Core.DataAccess
         }
 
         /// <summary>
+        /// Runs a call of the DBSession form in the NHibernate session of the connected session;
+        /// a provider failure becomes the matching DataAccess exception.
+        /// </summary>
+        private static T RunInSession<T>(DBSession s, Func<ISession, T> call)
+        {
+            ISession session = GetConnectedSession(s);
+            try
+            {
+                return call(session);
+            }
+            catch (Exception e)
+            {
+                throw ConvertException(e, DataAccessErrorCode.UnknownProviderError);
+            }
+        }
+
+        private static void RunInSession(DBSession s, Action<ISession> call)
+        {
+            RunInSession<object>(s, delegate(ISession session) { call(session); return null; });
+        }
+
+        /// <summary>
         /// Turns a provider failure into the matching DataAccess exception: a row-level security
         /// error, a stale object, a missing object, or else a ProviderException with the code.
         /// </summary>

@@ -99,6 +99,23 @@ namespace BrariVan.Core.DataAccess.Tests
         }
 
         [Fact]
+        public void ASessionOnAConnectionStringRunsOutsideThePools()
+        {
+            using (DataAccess dataAccess = TestDatabase.Open())
+            {
+                int pooled = PooledEntries(dataAccess);
+                DBSession s = dataAccess.OpenSession(TestDatabase.Credentials, false, TestDatabase.ConnectionString);
+                s.Connect();
+                Assert.Equal(TestDatabase.ConnectionString, s.DBConnection.ConnectionString);
+                IDbConnection connection = s.GetDatabaseConnection();
+                Assert.Equal(ConnectionState.Open, connection.State);
+                Assert.Equal(pooled, PooledEntries(dataAccess));
+                s.Close();
+                Assert.Equal(ConnectionState.Closed, connection.State);
+            }
+        }
+
+        [Fact]
         public void ABlockingPoolWaitsForAConnectionToComeBack()
         {
             using (DataAccess dataAccess = TestDatabase.Open())
@@ -226,6 +243,16 @@ namespace BrariVan.Core.DataAccess.Tests
                 }
             }
             return null;
+        }
+
+        private static int PooledEntries(DataAccess dataAccess)
+        {
+            int entries = 0;
+            foreach (DBSessionPoolStatus status in dataAccess.GetDBSessionPoolStatuses())
+            {
+                entries += status.NumberOfDBSessions - status.NumberOfUnusedDBSessions;
+            }
+            return entries;
         }
 
         private static string Name(DataAccess dataAccess, int id)
