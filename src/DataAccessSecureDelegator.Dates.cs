@@ -112,10 +112,10 @@ namespace BrariVan.Core.DataAccess
         private static void RunAutoLogActivity(SessionEntry entry, string procedureName, ErrorCode code)
         {
             DBSession s = entry.DBSession;
-            Dictionary<string, object> parameters = new Dictionary<string, object>();
-            parameters.Add(DataAccessConstants.AutoLogActivityIdParameterName, s.ActivityId);
-            parameters.Add(DataAccessConstants.AutoLogActivityTransactionIdParameterName, s.ActivityTransactionId);
-            parameters.Add(DataAccessConstants.AutoLogPrincipalNameParameterName, s.AutoLogPrincipalName);
+            ArrayList parameters = new ArrayList();
+            parameters.Add(new DBParameter(DataAccessConstants.AutoLogActivityIdParameterName, s.ActivityId));
+            parameters.Add(new DBParameter(DataAccessConstants.AutoLogActivityTransactionIdParameterName, s.ActivityTransactionId));
+            parameters.Add(new DBParameter(DataAccessConstants.AutoLogPrincipalNameParameterName, s.AutoLogPrincipalName));
             try
             {
                 RunProcedure(entry, procedureName, parameters);
@@ -156,8 +156,8 @@ namespace BrariVan.Core.DataAccess
         private static void RunSecurityContext(SessionEntry entry, string procedureName, ErrorCode code)
         {
             SecurityCredentials credentials = entry.DBSession.Credentials;
-            Dictionary<string, object> parameters = new Dictionary<string, object>();
-            parameters.Add(DataAccessConstants.CredentialKeyParameterName, credentials == null ? null : credentials.CredentialKey);
+            ArrayList parameters = new ArrayList();
+            parameters.Add(new DBParameter(DataAccessConstants.CredentialKeyParameterName, credentials == null ? null : credentials.CredentialKey));
             try
             {
                 RunProcedure(entry, procedureName, parameters);
@@ -165,29 +165,6 @@ namespace BrariVan.Core.DataAccess
             catch (Exception e)
             {
                 throw new DataAccessException(e, code);
-            }
-        }
-
-        /// <summary>
-        /// Runs a stored procedure on the session's connection, in its transaction if one is
-        /// active.
-        /// </summary>
-        private static void RunProcedure(SessionEntry entry, string procedureName, IDictionary<string, object> parameters)
-        {
-            using (IDbCommand command = entry.Root.Connection.CreateCommand())
-            {
-                command.CommandType = CommandType.StoredProcedure;
-                command.CommandText = DatabaseDialectHelper.NormalizeStoredProcedureOrFunctionName(procedureName);
-                command.CommandTimeout = entry.DBSession.NonProviderCommandTimeout;
-                foreach (KeyValuePair<string, object> parameter in parameters)
-                {
-                    IDbDataParameter dataParameter = command.CreateParameter();
-                    dataParameter.ParameterName = DatabaseDialectHelper.NormalizeStoredProcedureParameter(parameter.Key);
-                    dataParameter.Value = parameter.Value ?? DBNull.Value;
-                    command.Parameters.Add(dataParameter);
-                }
-                Enlist(entry.DBSession, command);
-                command.ExecuteNonQuery();
             }
         }
 

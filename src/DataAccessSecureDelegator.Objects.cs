@@ -200,16 +200,7 @@ namespace BrariVan.Core.DataAccess
         /// </summary>
         public object RetrieveObject(DBSession s, System.Type type, object id)
         {
-            ISession session = GetConnectedSession(s);
-            object o;
-            try
-            {
-                o = session.Get(type, id);
-            }
-            catch (Exception e)
-            {
-                throw ConvertException(e, DataAccessErrorCode.UnknownProviderError);
-            }
+            object o = RunInSession(s, delegate(ISession session) { return session.Get(type, id); });
             if (o == null)
             {
                 throw new ObjectNotFoundException(DataAccessErrorCode.NoObjectFoundError);
@@ -279,15 +270,14 @@ namespace BrariVan.Core.DataAccess
         /// </summary>
         public IList RetrieveObjects(DBSession s, System.Type type, List<int> ids, int batchSize)
         {
-            ISession session = GetConnectedSession(s);
             if (batchSize <= 0)
             {
                 batchSize = Provider.General.SQLInClauseBatchSize;
             }
             batchSize = Math.Min(batchSize, DataAccessConstants.SQLInClauseBatchSizeMaximumValue);
-            ArrayList result = new ArrayList();
-            try
+            return RunInSession(s, delegate(ISession session)
             {
+                ArrayList result = new ArrayList();
                 for (int start = 0; start < ids.Count; start += batchSize)
                 {
                     ICriteria criteria = session.CreateCriteria(type)
@@ -295,12 +285,8 @@ namespace BrariVan.Core.DataAccess
                         .SetCacheable(s.UseProviderCachingForQueries);
                     result.AddRange(criteria.List());
                 }
-            }
-            catch (Exception e)
-            {
-                throw ConvertException(e, DataAccessErrorCode.UnknownProviderError);
-            }
-            return result;
+                return result;
+            });
         }
 
         /// <summary>

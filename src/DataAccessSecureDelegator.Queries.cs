@@ -268,46 +268,60 @@ namespace BrariVan.Core.DataAccess
                 {
                     SetSecurityContext(entry);
                 }
-                using (IDbCommand command = entry.Root.Connection.CreateCommand())
+                RunProcedure(entry, name, parameters);
+                object returnValue = null;
+                if (parameters != null)
                 {
-                    command.CommandType = CommandType.StoredProcedure;
-                    command.CommandText = DatabaseDialectHelper.NormalizeStoredProcedureOrFunctionName(name);
-                    command.CommandTimeout = s.NonProviderCommandTimeout;
-                    Enlist(s, command);
-                    List<IDbDataParameter> commandParameters = new List<IDbDataParameter>();
-                    if (parameters != null)
+                    foreach (DBParameter parameter in parameters)
                     {
-                        foreach (DBParameter parameter in parameters)
-                        {
-                            IDbDataParameter commandParameter = command.CreateParameter();
-                            commandParameter.ParameterName = DatabaseDialectHelper.NormalizeStoredProcedureParameter(parameter.Name);
-                            commandParameter.Direction = ToDirection(parameter.ParameterType);
-                            commandParameter.Value = parameter.Value ?? DBNull.Value;
-                            commandParameter.Size = parameter.Size;
-                            command.Parameters.Add(commandParameter);
-                            commandParameters.Add(commandParameter);
-                        }
-                    }
-                    command.ExecuteNonQuery();
-                    object returnValue = null;
-                    for (int i = 0; i < commandParameters.Count; i++)
-                    {
-                        DBParameter parameter = (DBParameter)parameters[i];
-                        if (commandParameters[i].Direction != ParameterDirection.Input)
-                        {
-                            parameter.Value = commandParameters[i].Value == DBNull.Value ? null : commandParameters[i].Value;
-                        }
                         if (parameter.Name == returnParameterName)
                         {
                             returnValue = parameter.Value;
                         }
                     }
-                    return returnValue;
                 }
+                return returnValue;
             }
             catch (Exception e)
             {
                 throw ConvertException(e, DataAccessErrorCode.UnknownProviderError);
+            }
+        }
+
+        /// <summary>
+        /// Runs a stored procedure with the DBParameters on the session's connection, in its
+        /// transaction if one is active, and writes the output values back into them.
+        /// </summary>
+        private static void RunProcedure(SessionEntry entry, string name, IList parameters)
+        {
+            using (IDbCommand command = entry.Root.Connection.CreateCommand())
+            {
+                command.CommandType = CommandType.StoredProcedure;
+                command.CommandText = DatabaseDialectHelper.NormalizeStoredProcedureOrFunctionName(name);
+                command.CommandTimeout = entry.DBSession.NonProviderCommandTimeout;
+                Enlist(entry.DBSession, command);
+                List<IDbDataParameter> commandParameters = new List<IDbDataParameter>();
+                if (parameters != null)
+                {
+                    foreach (DBParameter parameter in parameters)
+                    {
+                        IDbDataParameter commandParameter = command.CreateParameter();
+                        commandParameter.ParameterName = DatabaseDialectHelper.NormalizeStoredProcedureParameter(parameter.Name);
+                        commandParameter.Direction = ToDirection(parameter.ParameterType);
+                        commandParameter.Value = parameter.Value ?? DBNull.Value;
+                        commandParameter.Size = parameter.Size;
+                        command.Parameters.Add(commandParameter);
+                        commandParameters.Add(commandParameter);
+                    }
+                }
+                command.ExecuteNonQuery();
+                for (int i = 0; i < commandParameters.Count; i++)
+                {
+                    if (commandParameters[i].Direction != ParameterDirection.Input)
+                    {
+                        ((DBParameter)parameters[i]).Value = commandParameters[i].Value == DBNull.Value ? null : commandParameters[i].Value;
+                    }
+                }
             }
         }
 

@@ -182,6 +182,7 @@ namespace BrariVan.Core.DataAccess
 
         private sealed class PooledConnection
         {
+            public ConnectionPool Pool;
             public DBConnection Handle;
             public DbConnection Connection;
         }
@@ -292,6 +293,7 @@ namespace BrariVan.Core.DataAccess
             private PooledConnection NewEntry()
             {
                 PooledConnection entry = new PooledConnection();
+                entry.Pool = this;
                 entry.Connection = CreateConnection(_sessionFactory, _connectionString);
                 entry.Handle = new DBConnection(Interlocked.Increment(ref _lastConnectionNumber));
                 entry.Handle.ConnectionString = _connectionString;
@@ -578,6 +580,15 @@ namespace BrariVan.Core.DataAccess
             {
                 throw new DataAccessException(e, DataAccessErrorCode.ReturnConnectionError);
             }
+            GiveBackConnection(entry);
+        }
+
+        /// <summary>
+        /// Clears what OnConnected set and then gives the connection back, even when clearing
+        /// fails.
+        /// </summary>
+        private void GiveBackConnection(SessionEntry entry)
+        {
             try
             {
                 OnDisconnecting(entry);
@@ -589,13 +600,13 @@ namespace BrariVan.Core.DataAccess
         }
 
         /// <summary>
-        /// Gives the session's connection back to its pool, or closes its own.
+        /// Gives the session's connection back to the pool it came from, or closes its own.
         /// </summary>
         private static void ReleaseConnection(SessionEntry entry)
         {
             if (entry.Pooled != null)
             {
-                PoolOf(entry.DBSession.Type).GiveBack(entry.Pooled);
+                entry.Pooled.Pool.GiveBack(entry.Pooled);
             }
             else if (entry.Connection != null)
             {
@@ -632,14 +643,7 @@ namespace BrariVan.Core.DataAccess
                 }
                 if (entry.Parent == null && s.IsConnected)
                 {
-                    try
-                    {
-                        OnDisconnecting(entry);
-                    }
-                    finally
-                    {
-                        ReleaseConnection(entry);
-                    }
+                    GiveBackConnection(entry);
                 }
             }
             catch (BaseException)
