@@ -52,8 +52,8 @@ namespace BrariVan.Core.DataAccess.Tests
                 string activity = "select concat(ActivitySystemResourceId, '/', DbChangeLogTransactionId, '/', EndedAt is null) from ChangeLogActivity where PrincipalName = '" + principal + "'";
                 DBSession s = dataAccess.OpenSession(TestDatabase.Credentials);
                 s.Connect(42, 7, principal);
-                object connectionId = Query(s, "select CONNECTION_ID()");
-                Assert.Equal(TestDatabase.Credentials.CredentialKey, Query(s, "select CredentialKey from SecurityContext where ConnectionId = CONNECTION_ID()"));
+                object connectionId = TestDatabase.Scalar(s.GetDatabaseConnection(), "select CONNECTION_ID()");
+                Assert.Equal(TestDatabase.Credentials.CredentialKey, TestDatabase.Scalar(s.GetDatabaseConnection(), "select CredentialKey from SecurityContext where ConnectionId = CONNECTION_ID()"));
                 Assert.Equal(42, s.DBConnection.ActivityId);
                 Assert.Equal("42/7/1", TestDatabase.Scalar(activity));
 
@@ -62,15 +62,6 @@ namespace BrariVan.Core.DataAccess.Tests
                 s.Disconnect();
                 Assert.Equal(0L, Convert.ToInt64(TestDatabase.Scalar("select count(*) from SecurityContext where ConnectionId = " + connectionId)));
                 s.Close();
-            }
-        }
-
-        private static object Query(DBSession s, string sql)
-        {
-            using (IDbCommand command = s.GetDatabaseConnection().CreateCommand())
-            {
-                command.CommandText = sql;
-                return command.ExecuteScalar();
             }
         }
     }

@@ -16,11 +16,6 @@ namespace BrariVan.Core.DataAccess.Tests
     /// </summary>
     public class ObjectTests
     {
-        private static string NewName()
-        {
-            return "o" + Guid.NewGuid().ToString("N").Substring(0, 12);
-        }
-
         private static object Column(string column, int id)
         {
             return TestDatabase.Scalar("SELECT " + column + " FROM Widget WHERE Id = " + id);
@@ -49,7 +44,7 @@ namespace BrariVan.Core.DataAccess.Tests
             {
                 DBSession s = dataAccess.OpenSession(TestDatabase.Credentials, false, ConnectionType.Connected);
                 s.BeginTransaction();
-                Widget widget = (Widget)dataAccess.CreateObject(s, new Widget { Name = NewName(), Amount = 1 });
+                Widget widget = (Widget)dataAccess.CreateObject(s, new Widget { Name = TestDatabase.NewName("o"), Amount = 1 });
                 Assert.NotEqual(0, widget.Id);
                 Assert.Equal(0L, Convert.ToInt64(TestDatabase.Scalar("SELECT COUNT(*) FROM Widget WHERE Id = " + widget.Id)));
                 s.CommitTransaction();
@@ -77,7 +72,7 @@ namespace BrariVan.Core.DataAccess.Tests
         {
             using (DataAccess dataAccess = TestDatabase.Open())
             {
-                Widget widget = (Widget)dataAccess.CreateObject(TestDatabase.Credentials, new Widget { Name = NewName(), Amount = 1 });
+                Widget widget = (Widget)dataAccess.CreateObject(TestDatabase.Credentials, new Widget { Name = TestDatabase.NewName("o"), Amount = 1 });
                 Assert.Equal(widget.Name, Column("Name", widget.Id));
 
                 Widget read = (Widget)dataAccess.RetrieveObject(TestDatabase.Credentials, typeof(Widget), widget.Id);
@@ -107,12 +102,12 @@ namespace BrariVan.Core.DataAccess.Tests
             using (DataAccess dataAccess = TestDatabase.Open())
             {
                 CreateSecurityException create = Assert.Throws<CreateSecurityException>(() => dataAccess.CreateObject(
-                    TestDatabase.Credentials, new Widget { Name = "forbidden-create" + NewName() }));
+                    TestDatabase.Credentials, new Widget { Name = "forbidden-create" + TestDatabase.NewName("o") }));
                 Assert.Equal(DataAccessErrorCode.CreateSecurityError, create.ErrorCode);
 
-                string name = "forbidden-delete" + NewName();
+                string name = "forbidden-delete" + TestDatabase.NewName("o");
                 Widget widget = (Widget)dataAccess.CreateObject(TestDatabase.Credentials, new Widget { Name = name });
-                widget.Name = "forbidden-update" + NewName();
+                widget.Name = "forbidden-update" + TestDatabase.NewName("o");
                 UpdateSecurityException update = Assert.Throws<UpdateSecurityException>(
                     () => dataAccess.UpdateObject(TestDatabase.Credentials, widget));
                 Assert.Equal(DataAccessErrorCode.UpdateSecurityError, update.ErrorCode);
@@ -130,7 +125,7 @@ namespace BrariVan.Core.DataAccess.Tests
         {
             using (DataAccess dataAccess = TestDatabase.Open())
             {
-                string name = NewName();
+                string name = TestDatabase.NewName("o");
                 foreach (int amount in new[] { 3, 1, 5, 2, 4 })
                 {
                     dataAccess.CreateObject(TestDatabase.Credentials, new Widget { Name = name, Amount = amount });
@@ -156,7 +151,7 @@ namespace BrariVan.Core.DataAccess.Tests
                 List<int> ids = new List<int>();
                 for (int i = 0; i < 5; i++)
                 {
-                    ids.Add(((Widget)dataAccess.CreateObject(s, new Widget { Name = NewName() })).Id);
+                    ids.Add(((Widget)dataAccess.CreateObject(s, new Widget { Name = TestDatabase.NewName("o") })).Id);
                 }
                 s.SaveChanges();
 
@@ -178,7 +173,7 @@ namespace BrariVan.Core.DataAccess.Tests
         {
             using (DataAccess dataAccess = TestDatabase.Open())
             {
-                Widget widget = (Widget)dataAccess.CreateObject(TestDatabase.Credentials, new Widget { Name = NewName() });
+                Widget widget = (Widget)dataAccess.CreateObject(TestDatabase.Credentials, new Widget { Name = TestDatabase.NewName("o") });
 
                 Widget locked = (Widget)dataAccess.RetrieveObject(TestDatabase.Credentials, typeof(Widget), widget.Id, "alice");
                 Assert.True(locked.IsCurrentlyLocked);

@@ -17,11 +17,6 @@ namespace BrariVan.Core.DataAccess.Tests
     {
         private static int _lastId = -1000000;
 
-        private static string NewName()
-        {
-            return "q" + Guid.NewGuid().ToString("N").Substring(0, 12);
-        }
-
         private static DBSession Connected(DataAccess dataAccess)
         {
             return dataAccess.OpenSession(TestDatabase.Credentials, false, ConnectionType.Connected);
@@ -41,7 +36,7 @@ namespace BrariVan.Core.DataAccess.Tests
             using (DataAccess dataAccess = TestDatabase.Open())
             {
                 DBSession s = Connected(dataAccess);
-                string name = NewName();
+                string name = TestDatabase.NewName("q");
                 Insert(dataAccess, s, name, 1);
                 Insert(dataAccess, s, name, 2);
                 Assert.Equal(2, dataAccess.ExecuteSQLQuery(s, "UPDATE Widget SET Amount = 3 WHERE Name = '" + name + "'"));
@@ -56,7 +51,7 @@ namespace BrariVan.Core.DataAccess.Tests
             using (DataAccess dataAccess = TestDatabase.Open())
             {
                 DBSession s = Connected(dataAccess);
-                string name = NewName();
+                string name = TestDatabase.NewName("q");
                 int id = Insert(dataAccess, s, name, 7);
                 Insert(dataAccess, s, name, 2);
                 IList widgets = dataAccess.ExecuteQuery(s, "from Widget w where w.Name = :name and w.Amount > :amount",
@@ -75,7 +70,7 @@ namespace BrariVan.Core.DataAccess.Tests
             using (DataAccess dataAccess = TestDatabase.Open())
             {
                 DBSession s = Connected(dataAccess);
-                string name = NewName();
+                string name = TestDatabase.NewName("q");
                 int first = Insert(dataAccess, s, name, 1);
                 int second = Insert(dataAccess, s, name, 2);
                 IList widgets = dataAccess.ExecuteNamedQuery(s, "WidgetsByName", new ArrayList { new NamedParameter("name", name) });
@@ -91,7 +86,7 @@ namespace BrariVan.Core.DataAccess.Tests
             using (DataAccess dataAccess = TestDatabase.Open())
             {
                 DBSession s = Connected(dataAccess);
-                string name = NewName();
+                string name = TestDatabase.NewName("q");
                 Insert(dataAccess, s, name, 1);
                 int kept = Insert(dataAccess, s, name, 2);
                 dataAccess.DeleteObjects(s, "from Widget w where w.Name = '" + name + "' and w.Amount = 1");
@@ -109,7 +104,7 @@ namespace BrariVan.Core.DataAccess.Tests
             using (DataAccess dataAccess = TestDatabase.Open())
             {
                 DBSession s = Connected(dataAccess);
-                string name = NewName();
+                string name = TestDatabase.NewName("q");
                 int id = Insert(dataAccess, s, name, 1);
                 Insert(dataAccess, s, name, 2);
                 Assert.Equal(1, ((Widget)dataAccess.RetrieveObject(s, typeof(Widget), id)).Amount);
@@ -125,7 +120,7 @@ namespace BrariVan.Core.DataAccess.Tests
             using (DataAccess dataAccess = TestDatabase.Open())
             {
                 DBSession s = Connected(dataAccess);
-                string name = NewName();
+                string name = TestDatabase.NewName("q");
                 int first = Insert(dataAccess, s, name, 4);
                 int second = Insert(dataAccess, s, name, 5);
                 string where = " FROM Widget WHERE Name = '" + name + "' ORDER BY Id";
@@ -151,7 +146,7 @@ namespace BrariVan.Core.DataAccess.Tests
             using (DataAccess dataAccess = TestDatabase.Open())
             {
                 DBSession s = Connected(dataAccess);
-                string name = NewName();
+                string name = TestDatabase.NewName("q");
                 Insert(dataAccess, s, name, 4);
                 Insert(dataAccess, s, name, 6);
                 Assert.Equal(2, dataAccess.ExecuteSQLQueryAsUniqueResult<int>(s, "SELECT COUNT(*) FROM Widget WHERE Name = '" + name + "'"));
@@ -167,7 +162,7 @@ namespace BrariVan.Core.DataAccess.Tests
             using (DataAccess dataAccess = TestDatabase.Open())
             {
                 DBSession s = Connected(dataAccess);
-                string name = NewName();
+                string name = TestDatabase.NewName("q");
                 s.BeginTransaction();
                 int id = Insert(dataAccess, s, name, 3);
                 DataSet dataSet = dataAccess.ExecuteSQLQueryAsDataSet(s, "SELECT Id, Name FROM Widget WHERE Name = '" + name
@@ -189,7 +184,7 @@ namespace BrariVan.Core.DataAccess.Tests
             using (DataAccess dataAccess = TestDatabase.Open())
             {
                 DBSession s = Connected(dataAccess);
-                string name = NewName();
+                string name = TestDatabase.NewName("q");
                 s.BeginTransaction();
                 Insert(dataAccess, s, name, 4);
                 Insert(dataAccess, s, name, 5);
@@ -211,7 +206,7 @@ namespace BrariVan.Core.DataAccess.Tests
             using (DataAccess dataAccess = TestDatabase.Open())
             {
                 DBSession s = Connected(dataAccess);
-                int id = Insert(dataAccess, s, NewName(), 42);
+                int id = Insert(dataAccess, s, TestDatabase.NewName("q"), 42);
                 s.Close();
                 DBParameter returned = new DBParameter("result", null, DBParameterType.Return);
                 object result = dataAccess.ExecuteProcedure(TestDatabase.Credentials, "test$widgetAmount", "result",

@@ -50,12 +50,28 @@ namespace BrariVan.Core.DataAccess.Tests
             using (IDbConnection connection = dataAccess.GetConnection(ConnectionString))
             {
                 connection.Open();
-                using (IDbCommand command = connection.CreateCommand())
-                {
-                    command.CommandText = sql;
-                    return command.ExecuteScalar();
-                }
+                return Scalar(connection, sql);
             }
+        }
+
+        /// <summary>
+        /// Runs SQL on the given open connection.
+        /// </summary>
+        public static object Scalar(IDbConnection connection, string sql)
+        {
+            using (IDbCommand command = connection.CreateCommand())
+            {
+                command.CommandText = sql;
+                return command.ExecuteScalar();
+            }
+        }
+
+        /// <summary>
+        /// A name no other test row has.
+        /// </summary>
+        public static string NewName(string prefix)
+        {
+            return prefix + Guid.NewGuid().ToString("N").Substring(0, 12);
         }
     }
 }
