@@ -411,7 +411,7 @@ namespace BrariVan.Core.DataAccess
 
         public DBSession OpenSession(SecurityCredentials credentials, bool oneTimeUse, string connectionString)
         {
-            return OpenSession(credentials, oneTimeUse, ConnectionType.Disconnected, DBConnectionType.Default, null, connectionString);
+            return OpenSession(credentials, true, ConnectionType.Disconnected, DBConnectionType.Default, null, connectionString);
         }
 
         public DBSession OpenSession(SecurityCredentials credentials, bool oneTimeUse, ConnectionType connectionType)
@@ -918,6 +918,7 @@ namespace BrariVan.Core.DataAccess
             try
             {
                 transaction.Rollback();
+                GetEntry(t.DBSession).Root.Session.Clear();
             }
             catch (Exception e)
             {

@@ -104,9 +104,9 @@ namespace BrariVan.Core.DataAccess
 
 					object proxySession = null;
 
-					// The proxy's session is reached through its interceptor's private field. A
-					// proxy without an interceptor is treated as having no session.
-					object proxyInterceptor = GetFieldValue(proxy, "__interceptor");
+					// The proxy's session is reached through its lazy initializer's private field. A
+					// proxy without an initializer is treated as having no session.
+					object proxyInterceptor = GetFieldValue(proxy, "__lazyInitializer");
 					if (proxyInterceptor != null)
 						proxySession = GetFieldValue(proxyInterceptor, "_session");
 

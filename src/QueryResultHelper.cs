@@ -118,12 +118,14 @@ namespace BrariVan.Core.DataAccess
       // Both null and DBNull give default(T), so a nullable T becomes null and an int becomes 0.
       if (value != null && value != DBNull.Value)
       {
-        // Nullable targets convert to their underlying type, and enums go through int, because
-        // Convert.ChangeType rejects both. For example, decimal 3 read as MyEnum? becomes an int
-        // 3, which the cast then unboxes to the enum.
-        Type type = Nullable.GetUnderlyingType(typeof(T)) ?? (typeof(T).IsEnum ? typeof(int) : typeof(T));
+        // Nullable targets convert to their underlying type, and enums go through the enum's
+        // underlying type, because Convert.ChangeType rejects both. For example, decimal 3 read
+        // as MyEnum? becomes an int 3, from which the enum value is made.
+        Type type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
         // Values that cannot be converted throw InvalidCastException or FormatException; the
         // method never returns default(T) in that case.
+        if (type.IsEnum)
+          return (T)Enum.ToObject(type, Convert.ChangeType(value, Enum.GetUnderlyingType(type)));
         return (T)Convert.ChangeType(value, type);
       }
       return default(T);

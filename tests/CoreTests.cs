@@ -105,6 +105,7 @@ namespace BrariVan.Core.DataAccess.Tests
             {
                 int pooled = PooledEntries(dataAccess);
                 DBSession s = dataAccess.OpenSession(TestDatabase.Credentials, false, TestDatabase.ConnectionString);
+                Assert.True(s.OneTimeUse);
                 s.Connect();
                 Assert.Equal(TestDatabase.ConnectionString, s.DBConnection.ConnectionString);
                 IDbConnection connection = s.GetDatabaseConnection();
@@ -169,7 +170,8 @@ namespace BrariVan.Core.DataAccess.Tests
                 DBTransaction committed = dataAccess.BeginTransaction(s, IsolationLevel.ReadCommitted);
                 Assert.Same(committed, s.CurrentTransaction);
                 Assert.True(dataAccess.IsValidTransaction(committed));
-                dataAccess.CreateObject(s, new Widget { Name = "committed" });
+                Widget widget = new Widget { Name = "committed" };
+                dataAccess.CreateObject(s, widget);
                 s.CommitTransaction();
                 Assert.True(dataAccess.WasTransactionCommitted(committed));
                 Assert.False(dataAccess.IsValidTransaction(committed));
@@ -177,14 +179,18 @@ namespace BrariVan.Core.DataAccess.Tests
                 s.BeginTransaction();
                 DBTransaction rolledBack = s.CurrentTransaction;
                 dataAccess.CreateObject(s, new Widget { Name = "rolled back" });
-                s.SaveChanges();
+                widget.Name = "changed before the rollback";
                 s.RollbackTransaction();
+                s.BeginTransaction();
+                dataAccess.CreateObject(s, new Widget { Name = "after the rollback" });
+                s.CommitTransaction();
                 Assert.True(dataAccess.WasTransactionRolledBack(rolledBack));
                 Assert.False(dataAccess.WasTransactionCommitted(rolledBack));
                 s.Close();
 
                 Assert.Equal(1L, Convert.ToInt64(TestDatabase.Scalar("select count(*) from Widget where Name = 'committed'")));
-                Assert.Equal(0L, Convert.ToInt64(TestDatabase.Scalar("select count(*) from Widget where Name = 'rolled back'")));
+                Assert.Equal(0L, Convert.ToInt64(TestDatabase.Scalar("select count(*) from Widget where Name in ('rolled back', 'changed before the rollback')")));
+                Assert.Equal(1L, Convert.ToInt64(TestDatabase.Scalar("select count(*) from Widget where Name = 'after the rollback'")));
                 Assert.Throws<InvalidTransactionException>(() => dataAccess.CommitTransaction(new DBTransaction(-1, s)));
             }
         }
@@ -212,12 +218,13 @@ namespace BrariVan.Core.DataAccess.Tests
         }
 
         [Fact]
-        public void ALazyCollectionLoadsAfterItsSessionDisconnected()
+        public void ALazyCollectionAndReferenceLoadAfterTheirSessionDisconnected()
         {
             using (DataAccess dataAccess = TestDatabase.Open())
             {
+                WidgetMaker maker = (WidgetMaker)dataAccess.CreateObject(TestDatabase.Credentials, new WidgetMaker { Name = "maker" });
                 Widget widget = new Widget { Name = "with parts" };
-                widget.Parts.Add(new WidgetPart { Name = "first", Widget = widget });
+                widget.Parts.Add(new WidgetPart { Name = "first", Widget = widget, Maker = maker });
                 widget.Parts.Add(new WidgetPart { Name = "second", Widget = widget });
                 dataAccess.CreateObject(TestDatabase.Credentials, widget);
 
@@ -228,6 +235,8 @@ namespace BrariVan.Core.DataAccess.Tests
                 Assert.False(s.IsConnected);
 
                 Assert.Equal(2, loaded.Parts.Count);
+                Assert.False(s.IsConnected);
+                Assert.Equal("maker", loaded.Parts[0].Maker.Name);
                 Assert.False(s.IsConnected);
                 s.Close();
             }

@@ -79,6 +79,7 @@ namespace BrariVan.Core.DataAccess.Tests
 
             Assert.Equal(5, QueryResultHelper.GetValue<int>(rows, "Count"));
             Assert.Equal(Status.Closed, QueryResultHelper.GetValue<Status>(rows, "State"));
+            Assert.Equal(Status.Closed, QueryResultHelper.GetValue<Status?>(rows, "State"));
             Assert.Null(QueryResultHelper.GetValue<int?>(rows, "Gone"));
             Assert.Equal(0, QueryResultHelper.GetValue<int>(new ArrayList(), "Count"));
             Assert.Equal("7", QueryResultHelper.GetValue<string>(new object[] { 1, 7 }, 1));

@@ -6,7 +6,7 @@ namespace BrariVan.Core.DataAccess.Tests
 {
     /// <summary>
     /// The tests' mapped class (Widget.hbm.xml): versioned, lockable, with a lazy collection of
-    /// parts that LazyLoaderHelper loads.
+    /// parts that LazyLoaderHelper loads; a part's maker is a lazy reference (a proxy).
     /// </summary>
     public class Widget : LockableLazyPersistentObject
     {
@@ -34,10 +34,34 @@ namespace BrariVan.Core.DataAccess.Tests
         }
     }
 
-    public class WidgetPart
+    public class WidgetPart : LazyPersistentObject
     {
+        private LazyLoaderHelper _lazyLoader;
+        private WidgetMaker _maker;
+
+        public WidgetPart()
+        {
+            _lazyLoader = new LazyLoaderHelper(this);
+        }
+
         public virtual int Id { get; set; }
         public virtual string Name { get; set; }
         public virtual Widget Widget { get; set; }
+
+        public virtual WidgetMaker Maker
+        {
+            get
+            {
+                _lazyLoader.LoadObject("_maker", this);
+                return _maker;
+            }
+            set { _maker = value; }
+        }
+    }
+
+    public class WidgetMaker
+    {
+        public virtual int Id { get; set; }
+        public virtual string Name { get; set; }
     }
 }
