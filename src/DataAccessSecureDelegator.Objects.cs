@@ -17,11 +17,6 @@ namespace BrariVan.Core.DataAccess
 {
     public partial class DataAccessSecureDelegator
     {
-        /// <summary>
-        /// The page size of a paged retrieval that is given 0 or -1.
-        /// </summary>
-        private const int DefaultPageSize = 100;
-
         #region Objects
 
         public object CreateObject(SecurityCredentials credentials, object o)
@@ -247,15 +242,10 @@ namespace BrariVan.Core.DataAccess
         }
 
         /// <summary>
-        /// Page pageNum (counted from 1) of pageSize objects; a pageSize of 0 or less means
-        /// DefaultPageSize.
+        /// Page pageNum (counted from 1) of pageSize objects.
         /// </summary>
         public IList RetrieveObjects(DBSession s, System.Type type, IList parameters, IList orders, int pageSize, int pageNum)
         {
-            if (pageSize <= 0)
-            {
-                pageSize = DefaultPageSize;
-            }
             return ListObjects(s, type, parameters, orders, (Math.Max(pageNum, 1) - 1) * pageSize, pageSize);
         }
 

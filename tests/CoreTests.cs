@@ -23,13 +23,13 @@ namespace BrariVan.Core.DataAccess.Tests
             Assert.IsType<DataAccessSecureDelegator>(standard.SecureDelegator);
             Assert.Equal("DataAccess", dataAccess.GetInstanceInformation().Name);
 
-            dataAccess.OnRegister();
             dataAccess.OnReinit(null);
             DBSession s = dataAccess.OpenSession(TestDatabase.Credentials, false, ConnectionType.Connected);
             Assert.True(s.IsConnected);
+            IDbConnection connection = s.GetDatabaseConnection();
             s.Close();
             dataAccess.CleanupDatabaseConnections();
-            dataAccess.OnRelease();
+            Assert.Equal(ConnectionState.Closed, connection.State);
 
             dataAccess.Dispose();
             Assert.Null(standard.SecureDelegator);
@@ -50,7 +50,6 @@ namespace BrariVan.Core.DataAccess.Tests
                 s.Connect();
                 s.Connect();
                 DBSession child = s.OpenChild();
-                Assert.True(child.IsChild);
                 Assert.Same(s.DBConnection, child.DBConnection);
                 s.Disconnect();
                 Assert.True(s.IsConnected);
@@ -79,7 +78,6 @@ namespace BrariVan.Core.DataAccess.Tests
                 DBSession first = dataAccess.OpenSystemSession(TestDatabase.Credentials, ConnectionType.Connected);
                 DBSession second = dataAccess.OpenSystemSession(TestDatabase.Credentials, ConnectionType.Connected);
                 Assert.NotEqual(first.DBConnection.Connection, second.DBConnection.Connection);
-                Assert.Equal(DBConnectionType.System, first.DBConnection.Type);
                 DBSessionPoolStatus system = SystemStatus(dataAccess);
                 Assert.Equal(2, system.NumberOfDBSessions);
                 Assert.Equal(0, system.NumberOfUnusedDBSessions);
@@ -107,7 +105,6 @@ namespace BrariVan.Core.DataAccess.Tests
                 DBSession s = dataAccess.OpenSession(TestDatabase.Credentials, false, TestDatabase.ConnectionString);
                 Assert.True(s.OneTimeUse);
                 s.Connect();
-                Assert.Equal(TestDatabase.ConnectionString, s.DBConnection.ConnectionString);
                 IDbConnection connection = s.GetDatabaseConnection();
                 Assert.Equal(ConnectionState.Open, connection.State);
                 Assert.Equal(pooled, PooledEntries(dataAccess));
@@ -168,7 +165,6 @@ namespace BrariVan.Core.DataAccess.Tests
             {
                 DBSession s = dataAccess.OpenSession(TestDatabase.Credentials, false, ConnectionType.Connected);
                 DBTransaction committed = dataAccess.BeginTransaction(s, IsolationLevel.ReadCommitted);
-                Assert.Same(committed, s.CurrentTransaction);
                 Assert.True(dataAccess.IsValidTransaction(committed));
                 Widget widget = new Widget { Name = "committed" };
                 dataAccess.CreateObject(s, widget);

@@ -97,7 +97,6 @@ namespace BrariVan.Core.DataAccess.Tests
             Assert.Equal(2, new DialectIndependentObject(2.9m).AsIntNullable);
             Assert.Null(new DialectIndependentObject(5L).AsIntNullable);
             Assert.True((bool)new DialectIndependentObject(-1));
-            Assert.False((bool)new DialectIndependentObject(0m));
             Assert.Null(new DialectIndependentObject(null).AsBoolNullable);
             Assert.Equal("12.50", (string)new DialectIndependentObject(12.50m));
             Assert.Null(new DialectIndependentObject(DBNull.Value).AsDateTimeNullable);

@@ -77,16 +77,8 @@ namespace BrariVan.Framework.Component
     [AttributeUsage(AttributeTargets.Class, Inherited = true)]
     public sealed class ComponentNameAttribute : Attribute
     {
-        private readonly string _name;
-
         public ComponentNameAttribute(string name)
         {
-            _name = name;
-        }
-
-        public string Name
-        {
-            get { return _name; }
         }
     }
 
@@ -96,16 +88,8 @@ namespace BrariVan.Framework.Component
     [AttributeUsage(AttributeTargets.Class, Inherited = true)]
     public sealed class ComponentTypeAttribute : Attribute
     {
-        private readonly string _type;
-
         public ComponentTypeAttribute(string type)
         {
-            _type = type;
-        }
-
-        public string Type
-        {
-            get { return _type; }
         }
     }
 
@@ -115,16 +99,8 @@ namespace BrariVan.Framework.Component
     [AttributeUsage(AttributeTargets.Method, Inherited = true)]
     public sealed class ComponentMethodTypeAttribute : Attribute
     {
-        private readonly string _methodType;
-
         public ComponentMethodTypeAttribute(string methodType)
         {
-            _methodType = methodType;
-        }
-
-        public string MethodType
-        {
-            get { return _methodType; }
         }
     }
 }

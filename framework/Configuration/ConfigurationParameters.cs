@@ -133,8 +133,6 @@ namespace BrariVan.Core.Configuration.XML
     /// </summary>
     internal static class ConfigurationXml
     {
-        internal const string RootElement = "configuration";
-        internal const string ComponentAttribute = "component";
         internal const string DeploymentElement = "deployment";
         internal const string SectionElement = "section";
         internal const string ParameterElement = "parameter";

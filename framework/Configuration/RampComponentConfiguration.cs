@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Xml;
@@ -12,8 +11,7 @@ namespace BrariVan.Core.Configuration
     /// <summary>
     /// Reads and saves component configuration files. Each component has one XML file beside
     /// the running program, <c>&lt;componentName&gt;.config</c>, with its remote and default forms
-    /// in <c>.remote.config</c> and <c>.default.config</c>. Parsed files are cached until saved or
-    /// changed on disk; every read returns a copy of its own.
+    /// in <c>.remote.config</c> and <c>.default.config</c>. Every read loads the file.
     /// </summary>
     public static class RampComponentConfiguration
     {
@@ -26,12 +24,8 @@ namespace BrariVan.Core.Configuration
         private const string RemoteConfigurationExtension = ".remote.config";
         private const string DefaultConfigurationExtension = ".default.config";
 
-        private static readonly object _cacheLock = new object();
-        private static readonly Dictionary<string, CachedDocument> _cache = new Dictionary<string, CachedDocument>();
-
         /// <summary>
-        /// The component's configuration; throws ConfigurationException when its file is missing
-        /// or not valid.
+        /// The component's configuration; throws ConfigurationException when its file is missing.
         /// </summary>
         public static ConfigurationSection GetComponentConfiguration(string componentName)
         {
@@ -62,7 +56,7 @@ namespace BrariVan.Core.Configuration
         /// </summary>
         public static void SaveComponentConfiguration(string componentName, ConfigurationSection componentRootSection)
         {
-            Save(GetPath(componentName, ConfigurationExtension), componentName, componentRootSection);
+            Save(GetPath(componentName, ConfigurationExtension), componentRootSection);
         }
 
         /// <summary>
@@ -70,7 +64,7 @@ namespace BrariVan.Core.Configuration
         /// </summary>
         public static void SaveComponentRemoteConfiguration(string componentName, ConfigurationSection componentRootSection)
         {
-            Save(GetPath(componentName, RemoteConfigurationExtension), componentName, componentRootSection);
+            Save(GetPath(componentName, RemoteConfigurationExtension), componentRootSection);
         }
 
         /// <summary>
@@ -105,17 +99,12 @@ namespace BrariVan.Core.Configuration
 
         private static string GetPath(string componentName, string extension)
         {
-            if (string.IsNullOrEmpty(componentName))
-            {
-                throw new ArgumentException("A component name is required.", "componentName");
-            }
             return Path.Combine(AppContext.BaseDirectory, componentName + extension);
         }
 
         private static XElement Load(string path, bool required)
         {
-            FileInfo file = new FileInfo(path);
-            if (!file.Exists)
+            if (!File.Exists(path))
             {
                 if (required)
                 {
@@ -123,76 +112,20 @@ namespace BrariVan.Core.Configuration
                 }
                 return null;
             }
-            lock (_cacheLock)
-            {
-                CachedDocument cached;
-                if (!_cache.TryGetValue(path, out cached) || !cached.IsCurrent(file))
-                {
-                    XElement root;
-                    try
-                    {
-                        root = XDocument.Load(path).Root;
-                    }
-                    catch (Exception exception) when (exception is XmlException || exception is IOException)
-                    {
-                        throw new ConfigurationException(exception, ConfigurationErrorCode.ConfigurationBoostrapError, "Cannot read configuration file " + path + ": " + exception.Message);
-                    }
-                    if (root == null || root.Name.LocalName != ConfigurationXml.RootElement)
-                    {
-                        throw new ConfigurationException(ConfigurationErrorCode.ConfigurationBoostrapError, "Not a configuration file: " + path);
-                    }
-                    cached = new CachedDocument(root, file);
-                    _cache[path] = cached;
-                }
-                return new XElement(cached.Root);
-            }
+            return XDocument.Load(path).Root;
         }
 
-        private static void Save(string path, string componentName, ConfigurationSection section)
+        private static void Save(string path, ConfigurationSection section)
         {
-            if (section == null)
-            {
-                throw new ArgumentNullException("section");
-            }
             XElement root = section.Element;
             while (root.Parent != null)
             {
                 root = root.Parent;
             }
-            root = new XElement(root);
-            if (root.Attribute(ConfigurationXml.ComponentAttribute) == null)
+            XmlWriterSettings settings = new XmlWriterSettings { Indent = true, IndentChars = "  ", Encoding = new UTF8Encoding(false) };
+            using (XmlWriter writer = XmlWriter.Create(path, settings))
             {
-                root.SetAttributeValue(ConfigurationXml.ComponentAttribute, componentName);
-            }
-            lock (_cacheLock)
-            {
-                string temporaryPath = path + ".tmp";
-                XmlWriterSettings settings = new XmlWriterSettings { Indent = true, IndentChars = "  ", Encoding = new UTF8Encoding(false) };
-                using (XmlWriter writer = XmlWriter.Create(temporaryPath, settings))
-                {
-                    new XDocument(root).Save(writer);
-                }
-                File.Move(temporaryPath, path, true);
-                _cache[path] = new CachedDocument(root, new FileInfo(path));
-            }
-        }
-
-        private sealed class CachedDocument
-        {
-            internal readonly XElement Root;
-            private readonly DateTime _lastWriteTimeUtc;
-            private readonly long _length;
-
-            internal CachedDocument(XElement root, FileInfo file)
-            {
-                Root = root;
-                _lastWriteTimeUtc = file.LastWriteTimeUtc;
-                _length = file.Length;
-            }
-
-            internal bool IsCurrent(FileInfo file)
-            {
-                return file.LastWriteTimeUtc == _lastWriteTimeUtc && file.Length == _length;
+                root.Save(writer);
             }
         }
     }

@@ -20,10 +20,5 @@ namespace BrariVan.Core.Credential
         {
             get { return _credentialKey; }
         }
-
-        public override string ToString()
-        {
-            return _credentialKey;
-        }
     }
 }

@@ -37,7 +37,7 @@ namespace BrariVan.Utility.Encryption
 
         /// <summary>
         /// The text that EncryptData encrypted; null and empty stay as they are. Throws
-        /// CryptographicException or FormatException for text that EncryptData did not make.
+        /// for text that EncryptData did not make.
         /// </summary>
         public static string DecryptData(string data)
         {
@@ -46,10 +46,6 @@ namespace BrariVan.Utility.Encryption
                 return data;
             }
             byte[] bytes = Convert.FromBase64String(data);
-            if (bytes.Length <= IvLength)
-            {
-                throw new CryptographicException("The data is not encrypted text.");
-            }
             byte[] iv = new byte[IvLength];
             Buffer.BlockCopy(bytes, 0, iv, 0, IvLength);
             using (Aes aes = Aes.Create())

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Concurrent;
 using System.Globalization;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -14,8 +13,6 @@ namespace BrariVan.Framework.ErrorHandling
     [Serializable]
     public class BaseException : Exception
     {
-        private static readonly ConcurrentDictionary<ErrorCode, string> _messages = new ConcurrentDictionary<ErrorCode, string>();
-
         private readonly ErrorCode _errorCode;
         private readonly object[] _parameters = new object[0];
 
@@ -56,14 +53,6 @@ namespace BrariVan.Framework.ErrorHandling
             get { return _errorCode; }
         }
 
-        /// <summary>
-        /// The values that fill the message's placeholders.
-        /// </summary>
-        public object[] Parameters
-        {
-            get { return _parameters; }
-        }
-
         public override string Message
         {
             get
@@ -77,14 +66,7 @@ namespace BrariVan.Framework.ErrorHandling
                 {
                     return message;
                 }
-                try
-                {
-                    return string.Format(CultureInfo.InvariantCulture, message, _parameters);
-                }
-                catch (FormatException)
-                {
-                    return message + " (" + string.Join(", ", _parameters) + ")";
-                }
+                return string.Format(CultureInfo.InvariantCulture, message, _parameters);
             }
         }
 
@@ -93,11 +75,6 @@ namespace BrariVan.Framework.ErrorHandling
         /// the code itself when none is declared.
         /// </summary>
         public static string GetDefaultMessage(ErrorCode code)
-        {
-            return _messages.GetOrAdd(code, FindDefaultMessage);
-        }
-
-        private static string FindDefaultMessage(ErrorCode code)
         {
             for (Type type = code.GetType(); type != null && typeof(ErrorCode).IsAssignableFrom(type); type = type.BaseType)
             {

@@ -38,22 +38,6 @@ namespace BrariVan.Framework.ErrorHandling
         {
             get { return _code; }
         }
-
-        public override bool Equals(object obj)
-        {
-            ErrorCode other = obj as ErrorCode;
-            return other != null && string.Equals(_code, other._code, StringComparison.Ordinal);
-        }
-
-        public override int GetHashCode()
-        {
-            return _code == null ? 0 : _code.GetHashCode();
-        }
-
-        public override string ToString()
-        {
-            return _code;
-        }
     }
 
     /// <summary>

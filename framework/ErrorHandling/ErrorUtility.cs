@@ -13,10 +13,6 @@ namespace BrariVan.Framework.ErrorHandling
         /// </summary>
         public static string GetExceptionReport(Exception exception)
         {
-            if (exception == null)
-            {
-                return "(no exception)";
-            }
             StringBuilder report = new StringBuilder();
             for (Exception current = exception; current != null; current = current.InnerException)
             {

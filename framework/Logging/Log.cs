@@ -17,14 +17,13 @@ namespace BrariVan.Utility.Common.Logging
         public const string DebugLoggingVariable = "BRARIVAN_DEBUG_LOGGING";
 
         private static readonly LoggingCategory _generalCategory = new LoggingCategory("General");
-        private static readonly object _writeLock = new object();
 
         public static bool IsDebugLoggingEnabled
         {
             get
             {
                 string value = Environment.GetEnvironmentVariable(DebugLoggingVariable);
-                return value != null && (value.Equals("true", StringComparison.OrdinalIgnoreCase) || value == "1");
+                return value != null && value.Equals("true", StringComparison.OrdinalIgnoreCase);
             }
         }
 
@@ -102,24 +101,14 @@ namespace BrariVan.Utility.Common.Logging
             {
                 return format;
             }
-            try
-            {
-                return string.Format(CultureInfo.InvariantCulture, format, args);
-            }
-            catch (FormatException)
-            {
-                return format + " " + string.Join(", ", args);
-            }
+            return string.Format(CultureInfo.InvariantCulture, format, args);
         }
 
         private static void Write(string level, LoggingCategory category, string message)
         {
             string line = string.Format(CultureInfo.InvariantCulture, "{0:yyyy-MM-dd HH:mm:ss.fff} {1} [{2}] {3}",
                 DateTime.Now, level, category == null ? _generalCategory.Name : category.Name, message);
-            lock (_writeLock)
-            {
-                Console.Error.WriteLine(line);
-            }
+            Console.Error.WriteLine(line);
         }
     }
 
@@ -138,11 +127,6 @@ namespace BrariVan.Utility.Common.Logging
         public string Name
         {
             get { return _name; }
-        }
-
-        public override string ToString()
-        {
-            return _name;
         }
     }
 
