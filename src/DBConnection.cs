@@ -88,11 +88,12 @@ namespace BrariVan.Core.DataAccess
 
         protected void OnExpiration(object dbConnection, DBConnectionExpirationEventArgs expirationArgs)
         {
-            // The field is read twice, so a handler removed on another thread between the check
-            // and the call can leave it null.
-            if (this._expirationEvent != null)
+            // The field is read once, so a handler removed on another thread after the check
+            // still leaves one to call.
+            ConnectionExpirationEventHandler expirationEvent = this._expirationEvent;
+            if (expirationEvent != null)
             {
-                this._expirationEvent(this, expirationArgs);
+                expirationEvent(this, expirationArgs);
             }
         }
 
@@ -137,12 +138,12 @@ namespace BrariVan.Core.DataAccess
 
         /// <summary>
         /// This includes base.GetHashCode, which is per instance, so two entries with equal fields
-        /// still hash differently. InUse is part of the hash, so the hash changes whenever the
-        /// entry is taken or released.
+        /// still hash differently. InUse is not part of the hash, so the hash stays the same when
+        /// the entry is taken or released.
         /// </summary>
         public override int GetHashCode()
         {
-            return ((((base.GetHashCode() + this.Connection.GetHashCode()) + this.InUse.GetHashCode()) + this.Type.GetHashCode()) + this.TimeoutInterval.GetHashCode());
+            return (((base.GetHashCode() + this.Connection.GetHashCode()) + this.Type.GetHashCode()) + this.TimeoutInterval.GetHashCode());
         }
 
         public override string ToString()

@@ -358,33 +358,38 @@ namespace BrariVan.Core.DataAccess
             {
                 bool sessionWasConnected = IsConnected;
 
-                if (!sessionWasConnected)
+                try
                 {
-                    Connect();
-                }
-
-                dataAccess.RefreshObject(this, o);
-
-                // After the refresh, every non-public instance field whose type implements the
-                // interface named by DataAccessConstants.BOMCollectionType is set to null. This
-                // drops cached collections on the object.
-                FieldInfo[] fields = o.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance);
-
-                foreach (FieldInfo fi in fields)
-                {
-                    Type bomCollectionType = fi.FieldType.GetInterface(DataAccessConstants.BOMCollectionType);
-
-                    if (bomCollectionType != null)
+                    if (!sessionWasConnected)
                     {
-                        fi.SetValue(o, null);
+                        Connect();
+                    }
+
+                    dataAccess.RefreshObject(this, o);
+
+                    // After the refresh, every non-public instance field whose type implements the
+                    // interface named by DataAccessConstants.BOMCollectionType is set to null. This
+                    // drops cached collections on the object.
+                    FieldInfo[] fields = o.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance);
+
+                    foreach (FieldInfo fi in fields)
+                    {
+                        Type bomCollectionType = fi.FieldType.GetInterface(DataAccessConstants.BOMCollectionType);
+
+                        if (bomCollectionType != null)
+                        {
+                            fi.SetValue(o, null);
+                        }
                     }
                 }
-
-                // Unlike SaveChanges, this reconnect is not in a finally block. If the refresh
-                // throws, a session that was disconnected on entry stays connected.
-                if (!sessionWasConnected)
+                finally
                 {
-                    Disconnect();
+                    // As in SaveChanges, a session that was disconnected on entry is disconnected
+                    // again, also when the refresh throws.
+                    if (!sessionWasConnected)
+                    {
+                        Disconnect();
+                    }
                 }
             }
         }
@@ -685,6 +690,7 @@ namespace BrariVan.Core.DataAccess
         {
             try
             {
+                StopExpirationTimer();
                 lock (_delegatedDataAccessMethodsLock)
                 using (DataAccess dataAccess = DataAccessFactory.GetInstance())
                 {
@@ -728,8 +734,9 @@ namespace BrariVan.Core.DataAccess
         /// <param name="expirationArgs">Parameters for this expiration event.</param>
         protected void OnExpiration( object dbSession, DBSessionExpirationEventArgs expirationArgs )
         {
-            if ( this.ExpirationEvent != null )
-                this.ExpirationEvent( this, expirationArgs );
+            ExpirationEventHandler expirationEvent = this.ExpirationEvent;
+            if ( expirationEvent != null )
+                expirationEvent( this, expirationArgs );
         }
 
         /// <summary>
@@ -751,7 +758,7 @@ namespace BrariVan.Core.DataAccess
         /// </summary>
         public void MarkAsNotInUse()
         {
-            // Any existing timer is stopped and replaced with a new one, so the idle period
+            // Any existing timer is disposed and replaced with a new one, so the idle period
             // restarts from this call.
             this.StartExpirationTimer();
 
@@ -770,7 +777,7 @@ namespace BrariVan.Core.DataAccess
             {
                 if (_timer != null)
                 {
-                    _timer.Stop();
+                    _timer.Dispose();
                 }
 
                 _timer = new Timer();
@@ -817,9 +824,9 @@ namespace BrariVan.Core.DataAccess
         /// <returns>A calculated hash code specific to a DBSession.</returns>
         public override int GetHashCode()
         {
-            // The hash includes the object's identity hash and the current mutable state, so it
-            // changes when InUse or the other fields change. It throws if SessionKey is null.
-            return base.GetHashCode() + this.SessionKey.GetHashCode() + this.InUse.GetHashCode()
+            // The hash includes the object's identity hash and its settings, but not InUse, so it
+            // stays the same while the session is taken and released. A null SessionKey counts as 0.
+            return base.GetHashCode() + (this.SessionKey == null ? 0 : this.SessionKey.GetHashCode())
                 + this.OneTimeUse.GetHashCode() + this.Type.GetHashCode() + this.TimeoutInterval.GetHashCode();
         }
 

@@ -204,11 +204,13 @@ namespace BrariVan.Core.DataAccess
 
     private static DateTime? ConvertNullableStoredToClientUTC(DateTime? value, bool synchronizeWithServer)
     {
+      // Null stays null, as on the setter path.
+      if (value == null)
+        return value;
+
       DateTime? dt = null;
       using (DataAccess dataAccess = DataAccessFactory.GetInstance())
       {
-        // There is no null check here, unlike the setter path; a null value is passed to
-        // DateUtility.ConvertNullableDateTime, and whatever that returns is converted.
         dt = dataAccess.ToLocalDateTime(DateUtility.ConvertNullableDateTime(value), synchronizeWithServer).ToUniversalTime();
       }
       return dt;
@@ -221,6 +223,9 @@ namespace BrariVan.Core.DataAccess
 
     private static DateTime? ConvertNullableStoredToClientLocal(DateTime? value, bool synchronizeWithServer)
     {
+      if (value == null)
+        return value;
+
       DateTime? dt = null;
       using (DataAccess dataAccess = DataAccessFactory.GetInstance())
       {

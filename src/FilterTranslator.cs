@@ -165,7 +165,7 @@ namespace BrariVan.Core.DataAccess
 
                                 string property = GetMappedField(mappedClass, (string)key);
 
-                                returnStringBuilder.Append(string.Format(CultureInfo.InvariantCulture, AllEqualTypeString, property, EscapeLiteral((string)value)));
+                                returnStringBuilder.Append(string.Format(CultureInfo.InvariantCulture, AllEqualTypeString, property, EscapeLiteral(value)));
                             }
 
                             /*

@@ -211,10 +211,11 @@ namespace BrariVan.Core.DataAccess
             _assemblies = DataAccess.Configuration.GetStringParameter("assemblies").GetAttribute("list").Value;
 
             StringConfigurationParameter defaultCommandTimeout = DataAccess.Configuration.GetStringParameter("defaultCommandTimeout");
-            if (defaultCommandTimeout != null)
+            int commandTimeout;
+            // A value that does not parse keeps the default of 30.
+            if (defaultCommandTimeout != null && int.TryParse(defaultCommandTimeout.Value, out commandTimeout))
             {
-                // A failed TryParse sets the out field to 0 rather than keeping 30.
-                int.TryParse(defaultCommandTimeout.Value, out _defaultCommandTimeout);
+                _defaultCommandTimeout = commandTimeout;
             }
 
             if (Log.IsDebugLoggingEnabled)
@@ -223,12 +224,12 @@ namespace BrariVan.Core.DataAccess
             }
 
             StringConfigurationParameter sqlParamCount = DataAccess.Configuration.GetStringParameter("sqlInClauseBatchSize");
-            // A failed parse sets the field to 0, and 0 is not capped or defaulted. A parsed
-            // negative value also passes through the cap.
-            if (sqlParamCount != null && int.TryParse(sqlParamCount.Value, out _sqlInClauseBatchSize))
+            int batchSize;
+            // A value that does not parse, or is not positive, keeps the default of 500.
+            if (sqlParamCount != null && int.TryParse(sqlParamCount.Value, out batchSize) && batchSize > 0)
             {
                 // don't allow batch size to go over 2000
-                _sqlInClauseBatchSize = Math.Min(_sqlInClauseBatchSize, 2000);
+                _sqlInClauseBatchSize = Math.Min(batchSize, 2000);
             }
 
             if (Log.IsDebugLoggingEnabled)
@@ -239,10 +240,11 @@ namespace BrariVan.Core.DataAccess
             // set earlier.
             _enableSecurityCredentials = true;
             StringConfigurationParameter enableSecurityCredentials = DataAccess.Configuration.GetStringParameter("enableSecurityCredentials");
-            if (enableSecurityCredentials != null)
+            bool enable;
+            // A value that does not parse keeps the default of true.
+            if (enableSecurityCredentials != null && bool.TryParse(enableSecurityCredentials.Value, out enable))
             {
-                // A failed bool parse leaves the field false.
-                bool.TryParse(enableSecurityCredentials.Value, out _enableSecurityCredentials);
+                _enableSecurityCredentials = enable;
             }
 
             //in a thin client or remote service client configuration, or when remote data caching via the Brarivan web client

@@ -155,14 +155,20 @@ namespace BrariVan.Core.DataAccess
 				return;
 			}
 			DBSession dbSession = DBSession.OpenNew(bomobjectSession.Credentials);
-			using(dbSession = dbSession.Connect())
+			try
 			{
-				dbSession.Attach(_containingObject);
-				// Calling MoveNext once is enough to make the collection load all of its elements.
-				collection.GetEnumerator().MoveNext();
-				dbSession.Detach(_containingObject);
+				using(dbSession = dbSession.Connect())
+				{
+					dbSession.Attach(_containingObject);
+					// Calling MoveNext once is enough to make the collection load all of its elements.
+					collection.GetEnumerator().MoveNext();
+					dbSession.Detach(_containingObject);
+				}
 			}
-			dbSession.Close();
+			finally
+			{
+				dbSession.Close();
+			}
 		}
 
 		/// <summary>

@@ -77,7 +77,7 @@ namespace BrariVan.Core.DataAccess
 
         /// <summary>
         /// This returns false whenever either identifier is null. Otherwise it returns true only
-        /// when the lock holder equals lockIdentifier.
+        /// when the lock holder differs from lockIdentifier.
         /// </summary>
         public bool IsLockedByAnother(string lockIdentifier)
         {
@@ -85,7 +85,7 @@ namespace BrariVan.Core.DataAccess
             {
                 return false;
             }
-            return _lockedBy.Equals(lockIdentifier);
+            return !_lockedBy.Equals(lockIdentifier);
         }
 
 	public override string ToString()

@@ -97,9 +97,7 @@ namespace BrariVan.Core.DataAccess
         return false;
       }
 
-      // This returns true when the identifiers are equal, which is the reverse of the method name;
-      // callers rely on this exact comparison.
-      return _lockedBy.Equals(lockIdentifier);
+      return !_lockedBy.Equals(lockIdentifier);
     }
 
     public override string ToString()

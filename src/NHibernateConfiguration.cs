@@ -95,13 +95,13 @@ namespace BrariVan.Core.DataAccess
 
         public bool UseProxyValidator
         {
-            // Throws if the key is absent or the value is not "True" or "False", in any case.
-            get { return Boolean.Parse(_configurationDictionary[UseProxyValidatorParameterName]); }
+            // True when absent, as in NHibernate; throws if the value is not "True" or "False", in any case.
+            get { if (!_configurationDictionary.ContainsKey(UseProxyValidatorParameterName)) return true; return Boolean.Parse(_configurationDictionary[UseProxyValidatorParameterName]); }
         }
 
         public bool GenerateStatistics
         {
-            get{ return Boolean.Parse(_configurationDictionary[GenerateStatisticsParameterName]); }
+            get{ if (!_configurationDictionary.ContainsKey(GenerateStatisticsParameterName)) return false; return Boolean.Parse(_configurationDictionary[GenerateStatisticsParameterName]); }
         }
 
         /// <summary>
@@ -147,13 +147,13 @@ namespace BrariVan.Core.DataAccess
             {
                 int exp = 0;
                 // Starts from the default value; a value that is present but cannot be parsed
-                // gives 0, not the default.
+                // also gives the default.
                 Int32.TryParse(DataAccessConstants.DefaultCacheExpirationValue, out exp);
                 if (!_configurationDictionary.ContainsKey(CacheExpirationParameterName)) return exp;
                 string cache = _configurationDictionary[CacheExpirationParameterName];
                 if (cache == null) return exp;
-                Int32.TryParse(cache, out exp);
-                return exp;
+                int configured;
+                return Int32.TryParse(cache, out configured) ? configured : exp;
             }
         }      
 
@@ -172,8 +172,8 @@ namespace BrariVan.Core.DataAccess
         #region Configuration Loading
 
         /// <summary>
-        /// Double-checked loading of the shared static dictionary, so only the first construction
-        /// reads the section.
+        /// Double-checked loading of the shared static dictionary, so constructions read the section
+        /// until one of them has loaded it in full.
         /// </summary>
         private void LoadInformation()
         {
@@ -186,9 +186,9 @@ namespace BrariVan.Core.DataAccess
                     if (_configurationDictionary != null)
                         return;
 
-                    // Published before it is filled, so a failed load leaves a partial dictionary
-                    // that later loads skip.
-                    _configurationDictionary = new NHibernateConfigurationDictionary();                
+                    // Filled before it is published, so no other thread reads a partial dictionary,
+                    // and a failed load leaves none and is tried again by the next construction.
+                    NHibernateConfigurationDictionary configurationDictionary = new NHibernateConfigurationDictionary();
 
                     ConfigurationSection nhibernateSection = base.ComponentRootSection.GetSubsection(NHibernateSectionName);
                     if (nhibernateSection == null)
@@ -208,7 +208,7 @@ namespace BrariVan.Core.DataAccess
                         StringConfigurationParameter parameter = nhibernateSection.GetStringParameter(nhibernateParameter.Name);
 
                         // Add throws on duplicate parameter names.
-                        _configurationDictionary.Add(nhibernateParameter.Name, parameter.Value);
+                        configurationDictionary.Add(nhibernateParameter.Name, parameter.Value);
                     }
 
                     //load the NHibernate logging information from the configuration
@@ -234,6 +234,8 @@ namespace BrariVan.Core.DataAccess
                         //Do nothing here... log with error level only and continue processing...
                         Log.Error("Exception when attempting to setup NHibernate logging: " + ErrorUtility.GetExceptionReport(ex));
                     }
+
+                    _configurationDictionary = configurationDictionary;
                 }
             }
         }
@@ -386,13 +388,13 @@ namespace BrariVan.Core.DataAccess
                 }
                 else
                 {
-                    // Names are split on ',' and not trimmed, so "A, B" gives a logger named " B".
+                    // Names are split on ',' and trimmed, so "A, B" gives loggers named "A" and "B".
                     string[] namespaces = nameSpaces.Value.Split(",".ToCharArray());
 
                     foreach (string nameSpace in namespaces)
                     {
                         XmlElement loggerNode = doc.CreateElement("logger");
-                        loggerNode.SetAttribute("name", nameSpace);
+                        loggerNode.SetAttribute("name", nameSpace.Trim());
 
                         XmlElement levelNode = doc.CreateElement("level");
                         levelNode.SetAttribute("value", level.Value);

@@ -88,6 +88,10 @@ namespace BrariVan.Core.DataAccess
 
     private DateTime? ConvertStoredToClientUTC()
     {
+      // Null stays null, as on the setter path.
+      if (GetValue() == null)
+        return null;
+
       DateTime? dt = null;
       using (DataAccess dataAccess = DataAccessFactory.GetInstance())
       {
@@ -103,6 +107,9 @@ namespace BrariVan.Core.DataAccess
     }
     private DateTime? ConvertStoredToClientLocal()
     {
+      if (GetValue() == null)
+        return null;
+
       DateTime? dt = null;
       using (DataAccess dataAccess = DataAccessFactory.GetInstance())
       {

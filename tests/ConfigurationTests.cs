@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml;
 
 using BrariVan.Core.Configuration;
@@ -33,6 +36,20 @@ namespace BrariVan.Core.DataAccess.Tests
             pool = general.SystemDBSessionPool;
             Assert.Equal(new[] { "System", connectionString, "-1", "2", "NonBlocking" },
                 new[] { pool.Name, pool.ConnectionString, pool.ConnectionTimeoutInterval, pool.ConnectionPoolCapacity, pool.BlockMode });
+
+            // A value that is not a boolean keeps security credentials on.
+            ConfigurationSection original = DataAccess.Configuration;
+            try
+            {
+                ConfigurationSection changed = DataAccess.Configuration;
+                changed.SetParameterAttributeValue("enableSecurityCredentials", "value", "yes");
+                DataAccess.SaveConfiguration(changed);
+                Assert.True(DataAccess.ConfigurationManager.General.EnableSecurityCredentials);
+            }
+            finally
+            {
+                DataAccess.SaveConfiguration(original);
+            }
         }
 
         [Fact]
@@ -76,6 +93,21 @@ namespace BrariVan.Core.DataAccess.Tests
         [Fact]
         public void NHibernateConfigurationReadsSettingsAndBuildsLoggingDocument()
         {
+            // A load that fails on a missing section leaves nothing behind, so the next one reads the settings.
+            string path = Path.Combine(AppContext.BaseDirectory, "BrariVan.Core.DataAccess.config");
+            string file = File.ReadAllText(path);
+            typeof(NHibernateConfiguration).GetField("_configurationDictionary", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            try
+            {
+                File.WriteAllText(path, file.Replace("<section name=\"NHibernate\">", "<section name=\"Other\">"));
+                DataAccessException missing = Assert.Throws<DataAccessException>(() => DataAccess.ConfigurationManager.NHibernate);
+                Assert.Equal(DataAccessErrorCode.NoProviderConfigurationInformation, missing.ErrorCode);
+            }
+            finally
+            {
+                File.WriteAllText(path, file);
+            }
+
             NHibernateConfiguration nhibernate = DataAccess.ConfigurationManager.NHibernate;
 
             Assert.Equal("BrariVan.Stubs.SqlServer.MsSqlStandInDialect, BrariVan.Stubs.SqlServer", nhibernate.Dialect);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using System.Threading;
 using System.Threading.Tasks;
@@ -67,6 +68,7 @@ namespace BrariVan.Core.DataAccess.Tests
                 Assert.Equal(DataAccessErrorCode.InvalidSessionError, unknown.ErrorCode);
                 InvalidSessionException none = Assert.Throws<InvalidSessionException>(() => dataAccess.Flush(null));
                 Assert.Equal(DataAccessErrorCode.NullSessionError, none.ErrorCode);
+                Assert.StartsWith("DBSession: ", new DBSession().ToString());
             }
         }
 
@@ -87,8 +89,11 @@ namespace BrariVan.Core.DataAccess.Tests
                 Assert.Equal(DataAccessErrorCode.ConnectionPoolFullError, full.ErrorCode);
 
                 int firstConnection = first.DBConnection.Connection;
+                HashSet<DBConnection> taken = new HashSet<DBConnection> { first.DBConnection };
+                DBConnection released = first.DBConnection;
                 first.Close();
                 Assert.Equal(1, SystemStatus(dataAccess).NumberOfUnusedDBSessions);
+                Assert.Contains(released, taken);
                 DBSession third = dataAccess.OpenSystemSession(TestDatabase.Credentials, ConnectionType.Connected);
                 Assert.Equal(firstConnection, third.DBConnection.Connection);
                 second.Close();

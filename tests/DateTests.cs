@@ -37,6 +37,10 @@ namespace BrariVan.Core.DataAccess.Tests
                 Assert.Equal(local, helper.Get(DateTimeType.ClientLocal));
                 helper.Set(null, DateTimeType.ClientLocal);
                 Assert.Null(_due);
+                Assert.Null(helper.Get(DateTimeType.ClientLocal));
+                Assert.Null(helper.Get(DateTimeType.ClientUTC));
+                Assert.Null(DateTimeHelper.NullableGet(null, DateTimeType.ClientLocal, false));
+                Assert.Null(DateTimeHelper.NullableGet(null, DateTimeType.ClientUTC, false));
 
                 Assert.InRange(dataAccess.GetCurrentServerTime(false), DateTime.UtcNow.AddSeconds(-5), DateTime.UtcNow.AddSeconds(5));
                 Assert.InRange(dataAccess.GetCurrentServerTime(true), DateTime.Now.AddSeconds(-5), DateTime.Now.AddSeconds(5));

@@ -51,6 +51,7 @@ namespace BrariVan.Core.DataAccess.Tests
                 " AND (\"BALANCE\" BETWEEN '1' AND '9'))", sql);
             Assert.Equal("(((\"Name\" = 'x')) OR (\"Code\" LIKE 'A_'))", FilterTranslator.Instance.BuildSqlFilter(
                 new MultipleOrParameter(new AllEqualParameter(new Hashtable { { "Name", "x" } }), new InsensitiveLikeParameter("Code", "A_"))));
+            Assert.Equal("((\"CREDIT_LIMIT\" = '7'))", FilterTranslator.Instance.BuildSqlFilter(new AllEqualParameter(new Hashtable { { "Limit", 7 } }), CustomerMapping()));
 
             DataAccessException error = Assert.Throws<DataAccessException>(() => FilterTranslator.Instance.BuildSqlFilter(new LikeParameter("Name", null)));
             Assert.Equal(DataAccessErrorCode.FilterTranslationError, error.ErrorCode);

@@ -182,6 +182,11 @@ namespace BrariVan.Core.DataAccess.Tests
                 locked = (Widget)dataAccess.RetrieveObject(TestDatabase.Credentials, typeof(Widget), widget.Id, "alice");
                 Assert.True(locked.WasLocked);
                 Assert.True(locked.WasAlreadyLockedBySelf);
+                Assert.False(locked.IsLockedByAnother("alice"));
+                Assert.True(locked.IsLockedByAnother("bob"));
+                LockablePersistentObject plain = new LockablePersistentObject { LockedBy = "alice" };
+                Assert.False(plain.IsLockedByAnother("alice"));
+                Assert.True(plain.IsLockedByAnother("bob"));
 
                 PessimisticLockException refused = Assert.Throws<PessimisticLockException>(
                     () => dataAccess.RetrieveObject(TestDatabase.Credentials, typeof(Widget), widget.Id, "bob"));

@@ -122,7 +122,7 @@ namespace BrariVan.Utility.Filter
         }
 
         /// <summary>
-        /// Property names to values, both strings.
+        /// Property names (strings) to their values.
         /// </summary>
         public IDictionary Values
         {
