@@ -89,15 +89,16 @@ namespace BrariVan.Core.DataAccess
     private DateTime? ConvertStoredToClientUTC()
     {
       // Null stays null, as on the setter path.
-      if (GetValue() == null)
-        return null;
+      DateTime? value = GetValue();
+      if (value == null)
+        return value;
 
       DateTime? dt = null;
       using (DataAccess dataAccess = DataAccessFactory.GetInstance())
       {
         // This is the single-argument ToLocalDateTime, unlike DateTimeHelper, which passes
         // synchronizeWithServer.
-        dt = dataAccess.ToLocalDateTime(DateUtility.ConvertNullableDateTime(GetValue())).ToUniversalTime();
+        dt = dataAccess.ToLocalDateTime(DateUtility.ConvertNullableDateTime(value)).ToUniversalTime();
       }
       return dt; 
     }
@@ -107,13 +108,14 @@ namespace BrariVan.Core.DataAccess
     }
     private DateTime? ConvertStoredToClientLocal()
     {
-      if (GetValue() == null)
-        return null;
+      DateTime? value = GetValue();
+      if (value == null)
+        return value;
 
       DateTime? dt = null;
       using (DataAccess dataAccess = DataAccessFactory.GetInstance())
       {
-        dt = dataAccess.ToLocalDateTime(DateUtility.ConvertNullableDateTime(GetValue()));
+        dt = dataAccess.ToLocalDateTime(DateUtility.ConvertNullableDateTime(value));
       }
       return dt;
     }
