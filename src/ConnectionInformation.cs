@@ -318,7 +318,7 @@ namespace BrariVan.Core.DataAccess
 
         #endregion
 
-        #region Constuctors
+        #region Constructors
 
         internal ConnectionInformationConfiguration()
             : base(typeof(DataAccess).Namespace)

@@ -33,27 +33,27 @@ namespace BrariVan.Core.DataAccess
         {
             add
             {
-                ConnectionExpirationEventHandler handler2;
+                ConnectionExpirationEventHandler previousHandler;
                 ConnectionExpirationEventHandler expirationEvent = this._expirationEvent;
                 do
                 {
-                    handler2 = expirationEvent;
-                    ConnectionExpirationEventHandler handler3 = (ConnectionExpirationEventHandler) Delegate.Combine(handler2, value);
-                    expirationEvent = System.Threading.Interlocked.CompareExchange<ConnectionExpirationEventHandler>(ref this._expirationEvent, handler3, handler2);
+                    previousHandler = expirationEvent;
+                    ConnectionExpirationEventHandler combinedHandler = (ConnectionExpirationEventHandler) Delegate.Combine(previousHandler, value);
+                    expirationEvent = System.Threading.Interlocked.CompareExchange<ConnectionExpirationEventHandler>(ref this._expirationEvent, combinedHandler, previousHandler);
                 }
-                while (expirationEvent != handler2);
+                while (expirationEvent != previousHandler);
             }
             remove
             {
-                ConnectionExpirationEventHandler handler2;
+                ConnectionExpirationEventHandler previousHandler;
                 ConnectionExpirationEventHandler expirationEvent = this._expirationEvent;
                 do
                 {
-                    handler2 = expirationEvent;
-                    ConnectionExpirationEventHandler handler3 = (ConnectionExpirationEventHandler) Delegate.Remove(handler2, value);
-                    expirationEvent = System.Threading.Interlocked.CompareExchange<ConnectionExpirationEventHandler>(ref this._expirationEvent, handler3, handler2);
+                    previousHandler = expirationEvent;
+                    ConnectionExpirationEventHandler remainingHandler = (ConnectionExpirationEventHandler) Delegate.Remove(previousHandler, value);
+                    expirationEvent = System.Threading.Interlocked.CompareExchange<ConnectionExpirationEventHandler>(ref this._expirationEvent, remainingHandler, previousHandler);
                 }
-                while (expirationEvent != handler2);
+                while (expirationEvent != previousHandler);
             }
         }
 

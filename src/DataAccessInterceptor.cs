@@ -303,16 +303,14 @@ namespace BrariVan.Core.DataAccess
 
         #endregion CRUD - Delete
 
-        #region Merep
+        #region Merge
 
         public override object Merge(DBSession s, object o)
         {
-            object result = SecureDelegator.Merge(s, o);
-
-            return result;
+            return SecureDelegator.Merge(s, o);
         }
 
-        #endregion Merep
+        #endregion Merge
 
         #region Additional Methods
 
@@ -818,21 +816,21 @@ namespace BrariVan.Core.DataAccess
         }
         #endregion Logging
 
-        #region ODB Support
+        #region ODBC Support
 
         public override bool ConfigureDSN(string driverName, DsnAction dsnAction, string attributes)
         {
             // Returns the delegator's result directly, so false means the delegator reported
             // failure.
-            return (SecureDelegator.ConfigureDSN(driverName, dsnAction, attributes));
+            return SecureDelegator.ConfigureDSN(driverName, dsnAction, attributes);
         }
 
         public override bool CreateBrariVanDSN()
         {
-            return (SecureDelegator.CreateBrariVanDSN());
+            return SecureDelegator.CreateBrariVanDSN();
         }
 
-        #endregion ODB Support
+        #endregion ODBC Support
 
         #region Service Override
         

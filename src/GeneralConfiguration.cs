@@ -159,7 +159,7 @@ namespace BrariVan.Core.DataAccess
             get { return _systemDBSessionPool; }
         }
 
-        #region DNS methods, properties
+        #region DSN methods, properties
         /// <summary>
         /// Gets the DSN attributes string
         /// </summary>

@@ -240,11 +240,11 @@ namespace BrariVan.Core.DataAccess
 		/// </summary>
 		private object GetFieldValue(object obj, string fieldName)
 		{
-			FieldInfo rv = obj.GetType().GetField(fieldName, bindingFlags); // get regular field
-			if (rv == null)
+			FieldInfo field = obj.GetType().GetField(fieldName, bindingFlags); // get regular field
+			if (field == null)
 			{
-				rv = obj.GetType().BaseType.GetField(fieldName, bindingFlags); // get protected field
-				if (rv == null)
+				field = obj.GetType().BaseType.GetField(fieldName, bindingFlags); // get protected field
+				if (field == null)
 				{
 					// An ArrayList is expected to lack these members, so no error is logged for
 					// it; null is still returned.
@@ -254,7 +254,7 @@ namespace BrariVan.Core.DataAccess
 				}
 			}
 
-			return rv.GetValue(obj);
+			return field.GetValue(obj);
 		}
 
 		private object GetPropertyValue(object obj, string propertyName)

@@ -111,28 +111,28 @@ namespace BrariVan.Core.DataAccess
             // contains a HibernateException, which contains the SqlException.
             if (e.InnerException != null && e.InnerException is HibernateException)
             {
-                HibernateException hE = (HibernateException)e.InnerException;
-                if (hE.InnerException != null)
+                HibernateException hibernateException = (HibernateException)e.InnerException;
+                if (hibernateException.InnerException != null)
                 {
-                    if (hE.InnerException is SqlException)
+                    if (hibernateException.InnerException is SqlException)
                     {
-                        SqlException sE = (SqlException)hE.InnerException;
+                        SqlException sqlException = (SqlException)hibernateException.InnerException;
 
                         // Only severity 16 errors are compared against the codes; any other
                         // severity returns None.
-                        if (sE.Class == 16)
+                        if (sqlException.Class == 16)
                         {
-                            String sE_Errln = sE.Number.ToString();
+                            String errorNumber = sqlException.Number.ToString();
 
-                            if (sE_Errln.Equals(_createExceptionCode))
+                            if (errorNumber.Equals(_createExceptionCode))
                             {
                                 type = SecurityExceptionType.Create;
                             }
-                            else if (sE_Errln.Equals(_deleteExceptionCode))
+                            else if (errorNumber.Equals(_deleteExceptionCode))
                             {
                                 type = SecurityExceptionType.Delete;
                             }
-                            else if (sE_Errln.Equals(_updateExceptionCode))
+                            else if (errorNumber.Equals(_updateExceptionCode))
                             {
                                 type = SecurityExceptionType.Update;
                             }
