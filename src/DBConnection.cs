@@ -143,12 +143,12 @@ namespace BrariVan.Core.DataAccess
         /// </summary>
         public override int GetHashCode()
         {
-            return (((base.GetHashCode() + this.Connection.GetHashCode()) + this.Type.GetHashCode()) + this.TimeoutInterval.GetHashCode());
+            return ((base.GetHashCode() + this.Connection.GetHashCode()) + this.Type.GetHashCode()) + this.TimeoutInterval.GetHashCode();
         }
 
         public override string ToString()
         {
-            return ("DBConnection: " + this.GetHashCode().ToString() + ":" + this.Connection.ToString() + ":InUse=" + this.InUse.ToString() + ":Type:" + this.Type.ToString());
+            return "DBConnection: " + this.GetHashCode().ToString() + ":" + this.Connection.ToString() + ":InUse=" + this.InUse.ToString() + ":Type:" + this.Type.ToString();
         }
 
         /// <summary>

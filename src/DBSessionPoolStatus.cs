@@ -22,7 +22,7 @@ namespace BrariVan.Core.DataAccess
 
         public override string ToString()
         {
-            return ("DBSessionPoolStatus: Type:" + this.Type.ToString() + ":NumDBSessions:" + this._numberOfDBSessions.ToString() + ":NumUnusedDBSessions:" + this._numberOfUnusedDBSessions.ToString());
+            return "DBSessionPoolStatus: Type:" + this.Type.ToString() + ":NumDBSessions:" + this._numberOfDBSessions.ToString() + ":NumUnusedDBSessions:" + this._numberOfUnusedDBSessions.ToString();
         }
 
         public DBConnectionType Type

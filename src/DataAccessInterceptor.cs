@@ -61,7 +61,7 @@ namespace BrariVan.Core.DataAccess
         /// </summary>
         public override string Host
         {
-            get { return ("N/A"); }
+            get { return "N/A"; }
             set { }
         }
 
@@ -70,7 +70,7 @@ namespace BrariVan.Core.DataAccess
         /// </summary>
         public override int Port
         {
-            get { return (-1); }
+            get { return -1; }
             set { }
         }
 
@@ -86,30 +86,22 @@ namespace BrariVan.Core.DataAccess
         /// </summary>
         public override object CreateObject(SecurityCredentials credentials, object o)
         {
-            object result = SecureDelegator.CreateObject(credentials, o);
-
-            return result;
+            return SecureDelegator.CreateObject(credentials, o);
         }
 
         public override object CreateObject(DBSession s, object o)
         {
-            object result = SecureDelegator.CreateObject(s, o);
-
-            return result;
+            return SecureDelegator.CreateObject(s, o);
         }
 
         public override object CreateAndLoadObject(SecurityCredentials credentials, object o)
         {
-            object result = SecureDelegator.CreateAndLoadObject(credentials, o);
-
-            return result;
+            return SecureDelegator.CreateAndLoadObject(credentials, o);
         }
 
         public override object CreateAndLoadObject(DBSession s, object o)
         {
-            object result = SecureDelegator.CreateAndLoadObject(s, o);
-
-            return result;
+            return SecureDelegator.CreateAndLoadObject(s, o);
         }
 
         #endregion CRUD - Create
@@ -132,30 +124,22 @@ namespace BrariVan.Core.DataAccess
 
         public override object RetrieveObject(SecurityCredentials credentials, Type type, object id)
         {
-            object result = SecureDelegator.RetrieveObject(credentials, type, id);
-
-            return result;
+            return SecureDelegator.RetrieveObject(credentials, type, id);
         }
 
         public override object RetrieveObject(DBSession s, Type type, object id)
         {
-            object result = SecureDelegator.RetrieveObject(s, type, id);
-
-            return result;
+            return SecureDelegator.RetrieveObject(s, type, id);
         }
 
         public override object RetrieveObject(SecurityCredentials credentials, Type type, object id, string lockIdentifier)
         {
-            object result = SecureDelegator.RetrieveObject(credentials, type, id, lockIdentifier);
-
-            return result;
+            return SecureDelegator.RetrieveObject(credentials, type, id, lockIdentifier);
         }
 
         public override object RetrieveObject(DBSession s, Type type, object id, string lockIdentifier)
         {
-            object result = SecureDelegator.RetrieveObject(s, type, id, lockIdentifier);
-
-            return result;
+            return SecureDelegator.RetrieveObject(s, type, id, lockIdentifier);
         }
 
         public override void RefreshObject(DBSession s, object o)
@@ -175,30 +159,22 @@ namespace BrariVan.Core.DataAccess
 
         public override IList RetrieveObjects(SecurityCredentials credentials, Type type)
         {
-            IList result = SecureDelegator.RetrieveObjects(credentials, type);
-
-            return result;
+            return SecureDelegator.RetrieveObjects(credentials, type);
         }
 
         public override IList RetrieveObjects(DBSession s, Type type)
         {
-            IList result = SecureDelegator.RetrieveObjects(s, type);
-
-            return result;
+            return SecureDelegator.RetrieveObjects(s, type);
         }
 
         public override IList RetrieveObjects(SecurityCredentials credentials, Type type, IList parameters, IList orders)
         {
-            IList result = SecureDelegator.RetrieveObjects(credentials, type, parameters, orders);
-
-            return result;
+            return SecureDelegator.RetrieveObjects(credentials, type, parameters, orders);
         }
 
         public override IList RetrieveObjects(DBSession s, Type type, IList parameters, IList orders)
         {
-            IList result = SecureDelegator.RetrieveObjects(s, type, parameters, orders);
-
-            return result;
+            return SecureDelegator.RetrieveObjects(s, type, parameters, orders);
         }
 
         /// <summary>
@@ -208,44 +184,34 @@ namespace BrariVan.Core.DataAccess
         public override IList RetrieveObjects(SecurityCredentials credentials, Type type, IList parameters, 
             IList orders, int pageSize)
         {
-            IList result = SecureDelegator.RetrieveObjects(credentials, type, 
+            return SecureDelegator.RetrieveObjects(credentials, type, 
                 parameters, orders, pageSize);
-
-            return result;
         }
 
         public override IList RetrieveObjects(DBSession s, Type type, IList parameters, 
             IList orders, int pageSize)
         {
-            IList result = SecureDelegator.RetrieveObjects(s, type, 
+            return SecureDelegator.RetrieveObjects(s, type, 
                 parameters, orders, pageSize);
-
-            return result;
         }
 
         public override IList RetrieveObjects(SecurityCredentials credentials, Type type, IList parameters, 
             IList orders, int pageSize, int pageNum)
         {
-            IList result = SecureDelegator.RetrieveObjects(credentials, type, 
+            return SecureDelegator.RetrieveObjects(credentials, type, 
                 parameters, orders, pageSize, pageNum);
-
-            return result;
         }
 
         public override IList RetrieveObjects(DBSession s, Type type, IList parameters, 
             IList orders, int pageSize, int pageNum)
         {
-            IList result = SecureDelegator.RetrieveObjects(s, type, 
+            return SecureDelegator.RetrieveObjects(s, type, 
                 parameters, orders, pageSize, pageNum);
-
-            return result;
         }
 
         public override IList RetrieveObjects(DBSession s, Type type, List<int> ids)
         {
-            IList result = SecureDelegator.RetrieveObjects(s, type, ids);
-
-            return result;
+            return SecureDelegator.RetrieveObjects(s, type, ids);
         }
 
         /// <summary>
@@ -254,9 +220,7 @@ namespace BrariVan.Core.DataAccess
         /// </summary>
         public override IList RetrieveObjects(DBSession s, Type type, List<int> ids, int batchSize)
         {
-            IList result = SecureDelegator.RetrieveObjects(s, type, ids, batchSize);
-
-            return result;
+            return SecureDelegator.RetrieveObjects(s, type, ids, batchSize);
         }
 
         #endregion CRUD - Read
@@ -348,25 +312,19 @@ namespace BrariVan.Core.DataAccess
         /// </summary>
         public override int BatchUpdate(SecurityCredentials credentials, string sql, Type type)
         {
-            int result = SecureDelegator.BatchUpdate(credentials, sql, type);
-
-            return result;
+            return SecureDelegator.BatchUpdate(credentials, sql, type);
         }
 
         public override int BatchUpdate(DBSession s, string sql, Type type)
         {
-            int result = SecureDelegator.BatchUpdate(s, sql, type);
-
-            return result;
+            return SecureDelegator.BatchUpdate(s, sql, type);
         }
 
         public override object ExecuteProcedure(SecurityCredentials credentials, string name
             , string returnParameterName, IList parameters)
         {
-            object result = SecureDelegator.ExecuteProcedure(credentials, name
+            return SecureDelegator.ExecuteProcedure(credentials, name
                 , returnParameterName, parameters);
-
-            return result;
         }
 
         /// <summary>
@@ -375,10 +333,8 @@ namespace BrariVan.Core.DataAccess
         public override object ExecuteProcedure(DBSession s, string name
             , string returnParameterName, IList parameters,  bool setSecurityContext = true)
         {
-            object result = SecureDelegator.ExecuteProcedure(s, name
+            return SecureDelegator.ExecuteProcedure(s, name
                 , returnParameterName, parameters, setSecurityContext);
-
-            return result;
         }
 
         #endregion Batch Methods
@@ -387,16 +343,12 @@ namespace BrariVan.Core.DataAccess
 
         public override IList ExecuteQuery(SecurityCredentials credentials, string queryString, IList parms)
         {
-            IList result = SecureDelegator.ExecuteQuery(credentials, queryString, parms);
-
-            return result;
+            return SecureDelegator.ExecuteQuery(credentials, queryString, parms);
         }
 
         public override IList ExecuteQuery(DBSession s, string queryString, IList parms)
         {
-            IList result = SecureDelegator.ExecuteQuery(s, queryString, parms);
-
-            return result;
+            return SecureDelegator.ExecuteQuery(s, queryString, parms);
         }
 
         /// <summary>
@@ -404,58 +356,42 @@ namespace BrariVan.Core.DataAccess
         /// </summary>
         public override int ExecuteSQLQuery(DBSession s, string sql)
         {
-            int result = SecureDelegator.ExecuteSQLQuery(s, sql);
-
-            return result;
+            return SecureDelegator.ExecuteSQLQuery(s, sql);
         }
 
         public override T ExecuteSQLQueryAsUniqueResult<T>(DBSession s, string sql)
         {
-            T result = SecureDelegator.ExecuteSQLQueryAsUniqueResult<T>(s, sql);
-
-            return result;
+            return SecureDelegator.ExecuteSQLQueryAsUniqueResult<T>(s, sql);
         }
 
         public override T ExecuteSQLQueryAsUniqueResult<T>(SecurityCredentials credentials, string sql)
         {
-            T result = SecureDelegator.ExecuteSQLQueryAsUniqueResult<T>(credentials, sql);
-
-            return result;
+            return SecureDelegator.ExecuteSQLQueryAsUniqueResult<T>(credentials, sql);
         }
 
         public override IList ExecuteSQLQueryAsCollectionWithAliases(DBSession s, string sql)
         {
-            IList result = SecureDelegator.ExecuteSQLQueryAsCollectionWithAliases(s, sql);
-
-            return result;
+            return SecureDelegator.ExecuteSQLQueryAsCollectionWithAliases(s, sql);
         }
 
         public override IList<T> ExecuteSQLQueryAsEntityCollection<T>(DBSession s, string sql)
         {
-            IList<T> result = SecureDelegator.ExecuteSQLQueryAsEntityCollection<T>(s, sql);
-
-            return result;
+            return SecureDelegator.ExecuteSQLQueryAsEntityCollection<T>(s, sql);
         }
 
         public override IList ExecuteSQLQueryAsCollection(DBSession s, string sql)
         {
-            IList result = SecureDelegator.ExecuteSQLQueryAsCollection(s, sql);
-
-            return result;
+            return SecureDelegator.ExecuteSQLQueryAsCollection(s, sql);
         }
 
         public override IList ExecuteSQLQueryAsCollection(SecurityCredentials credentials, string sql)
         {
-            IList result = SecureDelegator.ExecuteSQLQueryAsCollection(credentials, sql);
-
-            return result;
+            return SecureDelegator.ExecuteSQLQueryAsCollection(credentials, sql);
         }
 
         public override IList<TResult> ExecuteSQLQueryAsCollection<TResult>(DBSession s, string sql)
         {
-            IList<TResult> result = SecureDelegator.ExecuteSQLQueryAsCollection<TResult>(s, sql);
-
-            return result;
+            return SecureDelegator.ExecuteSQLQueryAsCollection<TResult>(s, sql);
         }
 
         /// <summary>
@@ -464,44 +400,32 @@ namespace BrariVan.Core.DataAccess
         /// </summary>
         public override DataSet ExecuteSQLQueryAsDataSet(DBSession s, string sql, string tableName, bool convertUtcToLocal = false)
         {
-            DataSet result = SecureDelegator.ExecuteSQLQueryAsDataSet(s, sql, tableName, convertUtcToLocal);
-
-            return result;
+            return SecureDelegator.ExecuteSQLQueryAsDataSet(s, sql, tableName, convertUtcToLocal);
         }
 
         public override DataSet ExecuteSQLQueryAsDataSet(SecurityCredentials credentials, string sql, string tableName, bool convertUtcToLocal = false)
         {
-            DataSet result = SecureDelegator.ExecuteSQLQueryAsDataSet(credentials, sql, tableName, convertUtcToLocal);
-
-            return result;
+            return SecureDelegator.ExecuteSQLQueryAsDataSet(credentials, sql, tableName, convertUtcToLocal);
         }
 
         public override DataSet ExecuteSQLQueryAsDataSet(DBSession s, string sql, string[] tables, bool convertUtcToLocal = false)
         {
-            DataSet result = SecureDelegator.ExecuteSQLQueryAsDataSet(s, sql, tables, convertUtcToLocal);
-
-            return result;
+            return SecureDelegator.ExecuteSQLQueryAsDataSet(s, sql, tables, convertUtcToLocal);
         }
 
         public override DataSet ExecuteSQLQueryAsDataSet(SecurityCredentials credentials, string sql, string[] tables, bool convertUtcToLocal = false)
         {
-            DataSet result = SecureDelegator.ExecuteSQLQueryAsDataSet(credentials, sql, tables, convertUtcToLocal);
-
-            return result;
+            return SecureDelegator.ExecuteSQLQueryAsDataSet(credentials, sql, tables, convertUtcToLocal);
         }
 
         public override IList ExecuteNamedQuery(SecurityCredentials credentials, string queryName, IList parms)
         {
-            IList result = SecureDelegator.ExecuteNamedQuery(credentials, queryName, parms);
-
-            return result;
+            return SecureDelegator.ExecuteNamedQuery(credentials, queryName, parms);
         }
 
         public override IList ExecuteNamedQuery(DBSession s, string queryName, IList parms)
         {
-            IList result = SecureDelegator.ExecuteNamedQuery(s, queryName, parms);
-
-            return result;
+            return SecureDelegator.ExecuteNamedQuery(s, queryName, parms);
         }
 
         #endregion Query Methods
@@ -510,9 +434,7 @@ namespace BrariVan.Core.DataAccess
 
         public override int GetNextGeneratedId(DBSession session, string tableIdentifier)
         {
-            int result = SecureDelegator.GetNextGeneratedId(session, tableIdentifier);
-
-            return result;
+            return SecureDelegator.GetNextGeneratedId(session, tableIdentifier);
         }
 
         #endregion Key Methods
@@ -521,45 +443,33 @@ namespace BrariVan.Core.DataAccess
 
         public override DBSession OpenSession(SecurityCredentials credentials)
         {
-            DBSession result = SecureDelegator.OpenSession(credentials);
-
-            return result;
+            return SecureDelegator.OpenSession(credentials);
         }
 
         public override DBSession OpenSystemSession(SecurityCredentials credentials)
         {
-            DBSession result = SecureDelegator.OpenSystemSession(credentials);
-
-            return result;
+            return SecureDelegator.OpenSystemSession(credentials);
         }
 
         public override DBSession OpenSystemSession(SecurityCredentials credentials, ConnectionType connectionType)
         {
-            DBSession result = SecureDelegator.OpenSystemSession(credentials, connectionType);
-
-            return result;
+            return SecureDelegator.OpenSystemSession(credentials, connectionType);
         }
 
         public override DBSession OpenSession(SecurityCredentials credentials, bool oneTimeUse)
         {
-            DBSession result = SecureDelegator.OpenSession(credentials, oneTimeUse);
-
-            return result;
+            return SecureDelegator.OpenSession(credentials, oneTimeUse);
         }
 
         public override DBSession OpenSession(SecurityCredentials credentials, bool oneTimeUse, string connectionString)
         {
-            DBSession result = SecureDelegator.OpenSession(credentials, oneTimeUse, connectionString);
-
-            return result;
+            return SecureDelegator.OpenSession(credentials, oneTimeUse, connectionString);
         }
 
         public override DBSession OpenSession(SecurityCredentials credentials, bool oneTimeUse,
             ConnectionType connectionType)
         {
-            DBSession result = SecureDelegator.OpenSession(credentials, oneTimeUse, connectionType);
-
-            return result;
+            return SecureDelegator.OpenSession(credentials, oneTimeUse, connectionType);
         }
 
         /// <summary>
@@ -569,10 +479,8 @@ namespace BrariVan.Core.DataAccess
         public override DBSession OpenSession(SecurityCredentials credentials, bool oneTimeUse, 
             ConnectionType connectionType, DBSession parent)
         {
-           DBSession result = SecureDelegator.OpenSession(credentials, oneTimeUse, connectionType, 
+           return SecureDelegator.OpenSession(credentials, oneTimeUse, connectionType, 
                parent);
-
-           return result;
         }
 
         public override void CloseSession(DBSession s)
@@ -597,30 +505,22 @@ namespace BrariVan.Core.DataAccess
 
         public override IDbConnection GetConnection(string connectionString)
         {
-            IDbConnection result = SecureDelegator.GetConnection(connectionString);
-
-            return result;
+            return SecureDelegator.GetConnection(connectionString);
         }
 
         public override IDbConnection GetConnection(DBSession s)
         {
-            IDbConnection result = SecureDelegator.GetConnection(s);
-
-            return result;
+            return SecureDelegator.GetConnection(s);
         }
 
         public override IDataAdapter GetDataAdapter(IDbConnection connection, string sql)
         {
-            IDataAdapter result = SecureDelegator.GetDataAdapter(connection, sql);
-
-            return result;
+            return SecureDelegator.GetDataAdapter(connection, sql);
         }
 
         public override DBSession GetSession(String key)
         {
-            DBSession result = SecureDelegator.GetSession(key);
-
-            return result;
+            return SecureDelegator.GetSession(key);
         }
 
         public override void Flush(DBSession s)
@@ -630,38 +530,28 @@ namespace BrariVan.Core.DataAccess
 
         public override bool IsDirty(DBSession s)
         {
-            bool result = SecureDelegator.IsDirty(s);
-
-            return result;
+            return SecureDelegator.IsDirty(s);
         }
 
         public override bool DoesSessionContain(DBSession s, object o)
         {
-            bool result = SecureDelegator.DoesSessionContain(s, o);
-
-            return result;
+            return SecureDelegator.DoesSessionContain(s, o);
         }
 
         public override ObjectState GetSessionState(DBSession s)
         {
-            ObjectState result = SecureDelegator.GetSessionState(s);
-
-            return result;
+            return SecureDelegator.GetSessionState(s);
         }
 
         public override DBTransaction BeginTransaction(DBSession s)
         {
-            DBTransaction result = SecureDelegator.BeginTransaction(s);
-
-            return result;
+            return SecureDelegator.BeginTransaction(s);
         }
 
         public override DBTransaction BeginTransaction(DBSession s
             , IsolationLevel isolationLevel)
         {
-            DBTransaction result = SecureDelegator.BeginTransaction(s, isolationLevel);
-
-            return result;
+            return SecureDelegator.BeginTransaction(s, isolationLevel);
         }
 
         public override void CommitTransaction(DBTransaction t)
@@ -676,30 +566,22 @@ namespace BrariVan.Core.DataAccess
 
         public override bool IsSessionOpen(DBSession s)
         {
-            bool result = SecureDelegator.IsSessionOpen(s);
-
-            return result;
+            return SecureDelegator.IsSessionOpen(s);
         }
 
         public override bool IsValidTransaction(DBTransaction t)
         {
-            bool result = SecureDelegator.IsValidTransaction(t);
-
-            return result;
+            return SecureDelegator.IsValidTransaction(t);
         }
 
         public override bool WasTransactionCommitted(DBTransaction t)
         {
-            bool result = SecureDelegator.WasTransactionCommitted(t);
-
-            return result;
+            return SecureDelegator.WasTransactionCommitted(t);
         }
 
         public override bool WasTransactionRolledBack(DBTransaction t)
         {
-            bool result = SecureDelegator.WasTransactionRolledBack(t);
-
-            return result;
+            return SecureDelegator.WasTransactionRolledBack(t);
         }
 
         #endregion Session Methods
@@ -708,9 +590,7 @@ namespace BrariVan.Core.DataAccess
 
         public override bool IsProxyInitialized(object o)
         {
-            bool result = SecureDelegator.IsProxyInitialized(o);
-
-            return result;
+            return SecureDelegator.IsProxyInitialized(o);
         }
 
         #endregion Merge Methods
@@ -743,23 +623,17 @@ namespace BrariVan.Core.DataAccess
 
         public override string GetConfigProperty(string propertyName)
         {
-            string result = SecureDelegator.GetConfigProperty(propertyName);
-
-            return result;
+            return SecureDelegator.GetConfigProperty(propertyName);
         }
 
         public override MappedClass GetMappedClass(string className)
         {
-            MappedClass result = SecureDelegator.GetMappedClass(className);
-
-            return result;
+            return SecureDelegator.GetMappedClass(className);
         }
 
         public override IList GetDBSessionPoolStatuses()
         {
-            IList result = SecureDelegator.GetDBSessionPoolStatuses();
-
-            return result;
+            return SecureDelegator.GetDBSessionPoolStatuses();
         }
 
         #endregion Configuration
@@ -768,37 +642,27 @@ namespace BrariVan.Core.DataAccess
 
         public override DateTime ToStoredDateTime(DateTime localDateTime)
         {
-            DateTime result = SecureDelegator.ToStoredDateTime(localDateTime);
-
-            return result;
+            return SecureDelegator.ToStoredDateTime(localDateTime);
         }
 
         public override DateTime ToStoredDateTime(DateTime localDateTime, bool synchronizeWithServer)
         {
-            DateTime result = SecureDelegator.ToStoredDateTime(localDateTime, synchronizeWithServer);
-
-            return result;
+            return SecureDelegator.ToStoredDateTime(localDateTime, synchronizeWithServer);
         }
 
         public override DateTime ToLocalDateTime(DateTime storedDateTime)
         {
-            DateTime result = SecureDelegator.ToLocalDateTime(storedDateTime);
-
-            return result;
+            return SecureDelegator.ToLocalDateTime(storedDateTime);
         }
 
         public override DateTime ToLocalDateTime(DateTime storedDateTime, bool synchronizeWithServer)
         {
-            DateTime result = SecureDelegator.ToLocalDateTime(storedDateTime, synchronizeWithServer);
-
-            return result;
+            return SecureDelegator.ToLocalDateTime(storedDateTime, synchronizeWithServer);
         }
 
         public override DateTime GetCurrentServerTime(bool localized)
         {
-            DateTime result = SecureDelegator.GetCurrentServerTime(localized);
-
-            return result;
+            return SecureDelegator.GetCurrentServerTime(localized);
         }
 
         #endregion Date
@@ -956,7 +820,7 @@ namespace BrariVan.Core.DataAccess
         /// </summary>
         public override InstanceInformation GetInstanceInformation()
         {
-            return (SecureDelegator.GetInstanceInformation());
+            return SecureDelegator.GetInstanceInformation();
         }
         #endregion Informational
 

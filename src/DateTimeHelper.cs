@@ -164,8 +164,7 @@ namespace BrariVan.Core.DataAccess
     {
       // ToLocalTime uses this process's time zone. A value whose Kind is Local is returned
       // unchanged.
-      DateTime tmp = value.ToLocalTime();
-      return tmp;
+      return value.ToLocalTime();
     }
 
     private static DateTime ConvertClientUTCToStored(DateTime value, bool synchronizeWithServer)
@@ -198,8 +197,7 @@ namespace BrariVan.Core.DataAccess
     private static DateTime ConvertServerLocalToStored(DateTime value)
     {
       // A value with Kind Utc is returned unchanged by ToUniversalTime.
-      DateTime tmp = value.ToUniversalTime();
-      return tmp;
+      return value.ToUniversalTime();
     }
 
     private static DateTime? ConvertNullableStoredToClientUTC(DateTime? value, bool synchronizeWithServer)

@@ -48,8 +48,7 @@ namespace BrariVan.Core.DataAccess
                         else
                         {
                             Type type = Type.GetType(implementer);
-                            FilterTranslator readInstance = (FilterTranslator)Activator.CreateInstance(type);
-                            _instance = readInstance;
+                            _instance = (FilterTranslator)Activator.CreateInstance(type);
                         }
                     }
                     catch (Exception)

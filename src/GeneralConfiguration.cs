@@ -196,9 +196,7 @@ namespace BrariVan.Core.DataAccess
             // The result is a double-null-terminated list of key=value pairs separated by null
             // characters. Example: name "D", description "X", server "host" and database "Main"
             // give "DSN=D\0Description=X\0SERVER=host\0DATABASE=Main\0\0".
-            string dsn = String.Format("DSN={0}\0Description={1}\0SERVER={2}\0DATABASE={3}\0\0", _dsnName, _dsnDescription, datasource, database);
-
-            return dsn;
+            return String.Format("DSN={0}\0Description={1}\0SERVER={2}\0DATABASE={3}\0\0", _dsnName, _dsnDescription, datasource, database);
         }
         #endregion
         /// <summary>
