@@ -155,7 +155,7 @@ namespace BrariVan.Core.DataAccess
                         {
                             AllEqualParameter aep = filtering as AllEqualParameter;
 
-                            StringBuilder returnStringBuilder = new StringBuilder("(");
+                            StringBuilder returnStringBuilder = new StringBuilder(OpenParenthesisString);
                             IDictionary values = aep.Values;
 
                             foreach (object key in values.Keys)
@@ -171,7 +171,7 @@ namespace BrariVan.Core.DataAccess
                              * Replace the last AND with an end parenthesis.
                              */
                             returnStringBuilder.Remove(returnStringBuilder.Length - 5, 5);
-                            returnStringBuilder.Append(")");
+                            returnStringBuilder.Append(CloseParenthesisString);
 
                             return returnStringBuilder.ToString();
                         }
@@ -243,7 +243,7 @@ namespace BrariVan.Core.DataAccess
                         {
                             InParameter inp = filtering as InParameter;
 
-                            StringBuilder valuesStringBuilder = new StringBuilder("(");
+                            StringBuilder valuesStringBuilder = new StringBuilder(OpenParenthesisString);
                             
                             foreach (object value in inp.Values)
                             {
@@ -251,7 +251,7 @@ namespace BrariVan.Core.DataAccess
                             }
 
                             
-                            valuesStringBuilder.Replace(",", ")", valuesStringBuilder.Length - 1, 1);
+                            valuesStringBuilder.Replace(CommaDelimiter, CloseParenthesisString, valuesStringBuilder.Length - 1, 1);
 
                             return string.Format(CultureInfo.InvariantCulture, InTypeString, GetMappedField(mappedClass, filtering.PropertyName), valuesStringBuilder.ToString());
                         }
@@ -374,7 +374,7 @@ namespace BrariVan.Core.DataAccess
                         #region MultipleParameter
 
                         {
-                            StringBuilder returnStringBuilder = new StringBuilder("(");
+                            StringBuilder returnStringBuilder = new StringBuilder(OpenParenthesisString);
 
                             foreach (FilterParameter subFilteringParameter in filtering.Parameters)
                             {
@@ -386,7 +386,7 @@ namespace BrariVan.Core.DataAccess
                              * Replace the last AND with an end parenthesis.
                              */
                             returnStringBuilder.Remove(returnStringBuilder.Length - 5, 5);
-                            returnStringBuilder.Append(")");
+                            returnStringBuilder.Append(CloseParenthesisString);
 
                             return returnStringBuilder.ToString();
                         }
@@ -396,7 +396,7 @@ namespace BrariVan.Core.DataAccess
                         #region MultipleOrParameter
 
                         {
-                            StringBuilder returnStringBuilder = new StringBuilder("(");
+                            StringBuilder returnStringBuilder = new StringBuilder(OpenParenthesisString);
 
                             foreach (FilterParameter subFilteringParameter in filtering.Parameters)
                             {
@@ -408,7 +408,7 @@ namespace BrariVan.Core.DataAccess
                              * Replace the last OR with an end parenthesis.
                              */
                             returnStringBuilder.Remove(returnStringBuilder.Length - 4, 4);
-                            returnStringBuilder.Append(")");
+                            returnStringBuilder.Append(CloseParenthesisString);
 
                             return returnStringBuilder.ToString();
                         }
@@ -453,8 +453,8 @@ namespace BrariVan.Core.DataAccess
                     RampComponentConfiguration.GetComponentConfiguration(
                         System.Reflection.Assembly.GetExecutingAssembly().GetName().Name);
 
-                ConfigurationSection subsection = config.GetSubsection("NHibernate");
-                string dialect = subsection.GetStringParameter("dialect").Value;
+                ConfigurationSection subsection = config.GetSubsection(DataAccessConstants.NHibernateSectionName);
+                string dialect = subsection.GetStringParameter(DataAccessConstants.DialectParameter).Value;
                 return GetQueryBuilderImplementer(dialect);
             }
             catch (Exception)

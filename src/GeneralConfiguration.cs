@@ -24,11 +24,11 @@ namespace BrariVan.Core.DataAccess
         /// <summary>
         /// Used unchanged when defaultCommandTimeout is absent.
         /// </summary>
-        private int _defaultCommandTimeout = 30;
+        private int _defaultCommandTimeout = DataAccessConstants.DefaultCommandTimeoutValue;
         /// <summary>
         /// Stays at 500 when the setting is absent; a configured value is capped at 2000.
         /// </summary>
-        private int _sqlInClauseBatchSize = 500;
+        private int _sqlInClauseBatchSize = DataAccessConstants.SQLInClauseBatchSizeDefaultValue;
         private bool _enableSecurityCredentials = true;
         private bool _alwaysSetSecurityContext = true;
         private bool _emitConnectionDebuggingInfo;
@@ -206,9 +206,9 @@ namespace BrariVan.Core.DataAccess
         {
             // There is no null check here, so the assemblies parameter and its list attribute must
             // exist.
-            _assemblies = DataAccess.Configuration.GetStringParameter("assemblies").GetAttribute("list").Value;
+            _assemblies = DataAccess.Configuration.GetStringParameter(DataAccessConstants.Assemblies).GetAttribute("list").Value;
 
-            StringConfigurationParameter defaultCommandTimeout = DataAccess.Configuration.GetStringParameter("defaultCommandTimeout");
+            StringConfigurationParameter defaultCommandTimeout = DataAccess.Configuration.GetStringParameter(DataAccessConstants.DefaultCommandTimeout);
             int commandTimeout;
             // A value that does not parse keeps the default of 30.
             if (defaultCommandTimeout != null && int.TryParse(defaultCommandTimeout.Value, out commandTimeout))
@@ -221,13 +221,13 @@ namespace BrariVan.Core.DataAccess
                 Log.Debug("Default Command Timeout: " + _defaultCommandTimeout);
             }
 
-            StringConfigurationParameter sqlParamCount = DataAccess.Configuration.GetStringParameter("sqlInClauseBatchSize");
+            StringConfigurationParameter sqlParamCount = DataAccess.Configuration.GetStringParameter(DataAccessConstants.SQLInClauseBatchSize);
             int batchSize;
             // A value that does not parse, or is not positive, keeps the default of 500.
             if (sqlParamCount != null && int.TryParse(sqlParamCount.Value, out batchSize) && batchSize > 0)
             {
                 // don't allow batch size to go over 2000
-                _sqlInClauseBatchSize = Math.Min(batchSize, 2000);
+                _sqlInClauseBatchSize = Math.Min(batchSize, DataAccessConstants.SQLInClauseBatchSizeMaximumValue);
             }
 
             if (Log.IsDebugLoggingEnabled)
@@ -237,7 +237,7 @@ namespace BrariVan.Core.DataAccess
             // Reset to the default first because the load can run on an instance whose field was
             // set earlier.
             _enableSecurityCredentials = true;
-            StringConfigurationParameter enableSecurityCredentials = DataAccess.Configuration.GetStringParameter("enableSecurityCredentials");
+            StringConfigurationParameter enableSecurityCredentials = DataAccess.Configuration.GetStringParameter(DataAccessConstants.EnableSecurityCredentials);
             bool enable;
             // A value that does not parse keeps the default of true.
             if (enableSecurityCredentials != null && bool.TryParse(enableSecurityCredentials.Value, out enable))
@@ -251,22 +251,22 @@ namespace BrariVan.Core.DataAccess
             _alwaysSetSecurityContext = RampComponentConfiguration.IsRemoteServiceClient || DeploymentValues.IsBrariVanWebClientDataCacheDirectoryEnabled;
 
             _emitConnectionDebuggingInfo = false;           
-            StringConfigurationParameter emitConnectionDebugInfo = DataAccess.Configuration.GetStringParameter("emitConnectionDebuggingInfo");
+            StringConfigurationParameter emitConnectionDebugInfo = DataAccess.Configuration.GetStringParameter(DataAccessConstants.EmitConnectionDebuggingInfo);
             if (emitConnectionDebugInfo != null)
             {
                 bool.TryParse(emitConnectionDebugInfo.Value, out _emitConnectionDebuggingInfo);
             }
 
             //Load the NH Session pools, parameterize the sizes and blocking times
-            ConfigurationSection dbSessionPools = DataAccess.Configuration.GetSubsection("dbSessionPools");
+            ConfigurationSection dbSessionPools = DataAccess.Configuration.GetSubsection(DataAccessConstants.DBSessionPoolsSectionName);
             // Both the Default and System pools must be configured; a missing one throws from the
             // null dereference below.
-            StringConfigurationParameter defaultDBSessionPoolParameter = dbSessionPools.GetStringParameter("Default");
-            StringConfigurationParameter systemDBSessionPoolParameter = dbSessionPools.GetStringParameter("System");
+            StringConfigurationParameter defaultDBSessionPoolParameter = dbSessionPools.GetStringParameter(DataAccessConstants.DefaultDBSessionType);
+            StringConfigurationParameter systemDBSessionPoolParameter = dbSessionPools.GetStringParameter(DataAccessConstants.SystemDBSessionType);
 
             //get connection string keys
-            string defaultConnectionKey = defaultDBSessionPoolParameter.GetAttribute("connectionString").Value;
-            string systemConnectionKey = systemDBSessionPoolParameter.GetAttribute("connectionString").Value;
+            string defaultConnectionKey = defaultDBSessionPoolParameter.GetAttribute(DataAccessConstants.ConnectionStringAttribute).Value;
+            string systemConnectionKey = systemDBSessionPoolParameter.GetAttribute(DataAccessConstants.ConnectionStringAttribute).Value;
 
             //get connection string values from the connection information configuration
             ConnectionInformationConfiguration connectionInformationConfiguration = DataAccess.ConfigurationManager.ConnectionInformationConfiguration;
@@ -300,15 +300,15 @@ namespace BrariVan.Core.DataAccess
             string defaultDBSessionBlockMode = GetBlockMode(defaultDBSessionPoolParameter);
             string systemDBSessionBlockMode = GetBlockMode(systemDBSessionPoolParameter);
 
-            _defaultDBSessionPool = new DBSessionPoolConfiguration("Default", defaultConnectionString, defaultDBSessionConnectionTimeoutInterval, defaultDBSessionConnectionPoolCapacity, defaultDBSessionBlockMode);
-            _systemDBSessionPool = new DBSessionPoolConfiguration("System", systemConnectionString, systemDBSessionConnectionTimeoutInterval, systemDBSessionConnectionPoolCapacity, systemDBSessionBlockMode);
+            _defaultDBSessionPool = new DBSessionPoolConfiguration(DataAccessConstants.DefaultDBSessionType, defaultConnectionString, defaultDBSessionConnectionTimeoutInterval, defaultDBSessionConnectionPoolCapacity, defaultDBSessionBlockMode);
+            _systemDBSessionPool = new DBSessionPoolConfiguration(DataAccessConstants.SystemDBSessionType, systemConnectionString, systemDBSessionConnectionTimeoutInterval, systemDBSessionConnectionPoolCapacity, systemDBSessionBlockMode);
 
             // The DSN name and description stay empty when this parameter is absent.
-            ConfigurationParameter parameter = DataAccess.Configuration.GetParameter("dsnInformation");
+            ConfigurationParameter parameter = DataAccess.Configuration.GetParameter(DataAccessConstants.DsnInformationParameter);
             if (parameter != null)
             {
-                _dsnName = parameter.GetAttributeValue("dsnName");
-                _dsnDescription = parameter.GetAttributeValue("dsnDescription");
+                _dsnName = parameter.GetAttributeValue(DataAccessConstants.DsnNameAttribute);
+                _dsnDescription = parameter.GetAttributeValue(DataAccessConstants.DsnDescriptionAttribute);
             }
 
         }
@@ -324,7 +324,7 @@ namespace BrariVan.Core.DataAccess
             // unchecked.
             string timeoutInterval = "-1";
             //If the parameter is not specified in the configuration file, use the default value of -1:
-            ParameterAttribute attribute = parameter.GetAttribute("connectionTimeoutInterval");
+            ParameterAttribute attribute = parameter.GetAttribute(DataAccessConstants.ConnectionTimeoutIntervalAttribute);
             if (attribute != null)
             {
                 timeoutInterval = attribute.Value;
@@ -341,7 +341,7 @@ namespace BrariVan.Core.DataAccess
         {
             string poolCapacity = "10";
             //If the parameter is not specified in the configuration file, use the default value of 10:
-            ParameterAttribute attribute = parameter.GetAttribute("connectionPoolCapacity");
+            ParameterAttribute attribute = parameter.GetAttribute(DataAccessConstants.ConnectionPoolCapacityAttribute);
             if (attribute != null)
             {
                 poolCapacity = attribute.Value;
@@ -356,9 +356,9 @@ namespace BrariVan.Core.DataAccess
         /// <returns></returns>
         private string GetBlockMode(StringConfigurationParameter parameter)
         {
-            string blockMode = "Blocking";
+            string blockMode = DataAccessConstants.Blocking;
             //If the parameter is not specified in the configuration file, use the default value of "Blocking":
-            ParameterAttribute attribute = parameter.GetAttribute("blockMode");
+            ParameterAttribute attribute = parameter.GetAttribute(DataAccessConstants.BlockModeAttribute);
             if (attribute != null)
             {
                 blockMode = attribute.Value;

@@ -46,19 +46,19 @@ namespace BrariVan.Core.DataAccess
 					// Reads the field directly rather than the property, since the property getter
 					// is what calls into this helper.
 					IEnumerable collection = (IEnumerable)GetFieldValue(o, collectionName);
-					object session = GetPropertyValue(collection, "Session");
+					object session = GetPropertyValue(collection, DataAccessConstants.NHibernatePersistentCollectionSessionProperty);
 					// With no session, the collection is loaded through a new session that has the
 					// containing object attached.
 					if (session == null)
 						AttachAndInitialize(collection);
 					else
 					{
-						bool open = (bool)GetPropertyValue(session, "IsOpen");
+						bool open = (bool)GetPropertyValue(session, DataAccessConstants.NHibernateSessionIsOpenProperty);
 						if (open == false) // parent bomobject is closed, must reopen
 							AttachAndInitialize(collection);
 						else
 						{
-							bool connected = (bool)GetPropertyValue(session, "IsConnected");
+							bool connected = (bool)GetPropertyValue(session, DataAccessConstants.NHibernateSessionIsConnectedProperty);
 							// A session that is open and connected needs no action; the collection
 							// can already load itself.
 							if (!connected) // not connected, must reconnect and initialize
@@ -99,7 +99,7 @@ namespace BrariVan.Core.DataAccess
 						if (lockableLazyBomObject == null)
 							throw new NotImplementedException("Object not LazyPersistentObject: " + _containingObject.GetType().FullName);
 					}
-					DBSession bomobjectSession = (DBSession)GetFieldValue(_containingObject, "_session");
+					DBSession bomobjectSession = (DBSession)GetFieldValue(_containingObject, DataAccessConstants.LazyPersistentObjectDBSessionField);
 					object proxy = GetFieldValue(o, proxyName);
 
 					object proxySession = null;
@@ -114,13 +114,13 @@ namespace BrariVan.Core.DataAccess
 						AttachAndTouch(proxyName, o, bomobjectSession);
 					else
 					{
-						bool open = (bool)GetPropertyValue(proxySession, "IsOpen");
+						bool open = (bool)GetPropertyValue(proxySession, DataAccessConstants.NHibernateSessionIsOpenProperty);
 						if (open == false) // proxy obj is closed, must reopen
 							AttachAndTouch(proxyName, o, bomobjectSession);
 
 						else
 						{
-							bool connected = (bool)GetPropertyValue(proxySession, "IsConnected");
+							bool connected = (bool)GetPropertyValue(proxySession, DataAccessConstants.NHibernateSessionIsConnectedProperty);
 							if (!connected) // not connected, must reconnect and initialize
 								ConnectAndTouch(proxyName, o, bomobjectSession, proxySession);
 						}
@@ -145,7 +145,7 @@ namespace BrariVan.Core.DataAccess
 		{
 			if (Log.IsDebugLoggingEnabled)
 				Log.Debug("AttachAndInitialize:");
-			DBSession bomobjectSession = (DBSession)GetFieldValue(_containingObject, "_session");
+			DBSession bomobjectSession = (DBSession)GetFieldValue(_containingObject, DataAccessConstants.LazyPersistentObjectDBSessionField);
 			// An owner with no session has no credentials to open one with, so the collection
 			// stays unloaded. The name is still marked loaded by the caller.
 			if (bomobjectSession == null)

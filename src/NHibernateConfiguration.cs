@@ -214,7 +214,7 @@ namespace BrariVan.Core.DataAccess
                     //load the NHibernate logging information from the configuration
                     try
                     {
-                        ConfigurationSection loggingSection = nhibernateSection.GetSubsection("Logging");
+                        ConfigurationSection loggingSection = nhibernateSection.GetSubsection(DataAccessConstants.NHibernateLoggingSectionName);
 
                         if (loggingSection == null)
                         {
@@ -222,7 +222,7 @@ namespace BrariVan.Core.DataAccess
                         }
                         else
                         {
-                            StringConfigurationParameter enabledParam = loggingSection.GetStringParameter("enabled");
+                            StringConfigurationParameter enabledParam = loggingSection.GetStringParameter(DataAccessConstants.NHibernateLoggingEnabledParameter);
                             if (enabledParam != null && enabledParam.Value.ToLower().Equals("true"))
                             {
                                 _loggingConfiguration = GetNHibernateLoggingConfiguration(loggingSection);
@@ -257,7 +257,7 @@ namespace BrariVan.Core.DataAccess
             List<XmlElement> loggerNodes = new List<XmlElement>();
 
             //get all the nhibernate configured appender names
-            ListConfigurationParameter appenders = (ListConfigurationParameter)nhibernateLoggingSection.GetParameter("appenders");
+            ListConfigurationParameter appenders = (ListConfigurationParameter)nhibernateLoggingSection.GetParameter(DataAccessConstants.NHibernateLoggingAppendersParameter);
             if (appenders == null)
             {
                 //If you don't have the appenders configured, there is nothing to configure
@@ -271,18 +271,18 @@ namespace BrariVan.Core.DataAccess
             foreach (string appenderName in appenders.Value)
             {
                 // Each appender named "root", in any case, counts as the root logger.
-                if (appenderName.ToLower().Equals("root"))
+                if (appenderName.ToLower().Equals(DataAccessConstants.NHibernateLoggingRootLogger))
                 {
                     rootFound = true;
                 }
 
                 StringConfigurationParameter appender = nhibernateLoggingSection.GetStringParameter(appenderName);
-                ParameterAttribute nameSpaces = appender.GetAttribute("namespaces");
-                ParameterAttribute output = appender.GetAttribute("output");
+                ParameterAttribute nameSpaces = appender.GetAttribute(DataAccessConstants.NHibernateLoggingNamespacesAttribute);
+                ParameterAttribute output = appender.GetAttribute(DataAccessConstants.NHibernateLoggingOutputAttribute);
                 
-                ParameterAttribute fileName = appender.GetAttribute("filename");
-                ParameterAttribute level = appender.GetAttribute("level");
-                ParameterAttribute pattern = appender.GetAttribute("pattern");
+                ParameterAttribute fileName = appender.GetAttribute(DataAccessConstants.NHibernateLoggingFileNameAttribute);
+                ParameterAttribute level = appender.GetAttribute(DataAccessConstants.NHibernateLoggingLevelAttribute);
+                ParameterAttribute pattern = appender.GetAttribute(DataAccessConstants.NHibernateLoggingPatternAttribute);
 
                 if (output == null || level == null)
                 {
@@ -367,7 +367,7 @@ namespace BrariVan.Core.DataAccess
                 {
                     //if no namespace is found - meaning that it's the root
                     //only setup when that's the case
-                    if (!appenderName.ToLower().Equals("root"))
+                    if (!appenderName.ToLower().Equals(DataAccessConstants.NHibernateLoggingRootLogger))
                     {
                         Log.Warn("Cannot configure NHibernate logging without a root logger definition");
                         return null;
