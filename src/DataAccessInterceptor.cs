@@ -430,7 +430,7 @@ namespace BrariVan.Core.DataAccess
 
         #endregion Query Methods
 
-        #region Keys Methods
+        #region Key Methods
 
         public override int GetNextGeneratedId(DBSession session, string tableIdentifier)
         {
@@ -586,14 +586,14 @@ namespace BrariVan.Core.DataAccess
 
         #endregion Session Methods
 
-        #region Merge Methods
+        #region Proxy Methods
 
         public override bool IsProxyInitialized(object o)
         {
             return SecureDelegator.IsProxyInitialized(o);
         }
 
-        #endregion Merge Methods
+        #endregion Proxy Methods
 
         #region Cache Methods
 
